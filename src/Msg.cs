@@ -1,5 +1,5 @@
 using UnityEngine;
-using MyJson;
+using static MyJson;
 using System.Collections;
 using System.Collections.Generic;
 

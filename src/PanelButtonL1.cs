@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using DG.Tweening;
-using MyJson;
+using static MyJson;
 
 public class PanelButtonL1 : MonoBehaviour {
 	/// <summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MyJson;
+using static MyJson;
 using DG.Tweening;
 
 /// <summary>

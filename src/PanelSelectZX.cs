@@ -2,17 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// Build type; checkUpdate maps it to a server role ID.
-/// </summary>
-public enum APK_TYPE{
-	DAI_GUAN_BAN = 0,
-	FEN_XIAO_XIAO_ZHANG = 1,
-	JIAO_LIAN_YUAN = 2,
-	ZONG_XIAO_XIAO_ZHANG = 3
-	
-}
-
-/// <summary>
 /// Branch selector sliding in from the right; the chosen child name becomes dbName, is saved under
 /// "fxName" and broadcast.
 /// </summary>

@@ -1,8 +1,20 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Build type; checkUpdate maps it to a server role ID.
+/// </summary>
 public enum APK_TYPE
 { 
+	DAI_GUAN_BAN = 0,
+	FEN_XIAO_XIAO_ZHANG = 1,
+	JIAO_LIAN_YUAN = 2,
+	ZONG_XIAO_XIAO_ZHANG = 3,
+    JIAO_XUE_BANG,
+    KE_LONG,
+    XUN_LUO,
+    DRIVING_TRAINING,
+    ANDROID,
     EXE_TYPE,
 };
 public class StaticValue
