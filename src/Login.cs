@@ -561,7 +561,7 @@ public class Login : MonoBehaviour {
 				go.SendMessage("destroyGO",new object[] { gameObject,panel_register });
 			}else{
 				Role.GetInstance.setDBName(fxName);
-				Messenger.Broadcast<string>("zxChangeDone",fxName.Replace("zhongan",string.Empty));
+				Messenger.Broadcast<string>("zxChangeDone",fxName.Replace("dalvivik",string.Empty));
 				
 				transform.DOLocalMoveX(6.4f,0.15f).OnComplete(() => {
 					LockScreen.getInstance().unlockAll();

@@ -107,7 +107,8 @@ namespace UnityEngine {
 		public void SendMessage(string methodName) { SendMessage(methodName, null, true); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true); }
 
-		internal void SendMessage(string methodName, object value, bool hasValue) {
+		// OnLevelWasLoaded and the like need no receiver.
+		internal void SendMessage(string methodName, object value, bool requireReceiver) {
 			if (!activeInHierarchy) return;
 			bool received = false;
 			foreach (Component c in components.ToArray()) {
@@ -118,7 +119,7 @@ namespace UnityEngine {
 				received = true;
 				Engine.invoke(mb, m, value);
 			}
-			if (!received) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			if (!received && requireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string path) {

@@ -1,0 +1,74 @@
+// The answers of the school service stand-in, from data.json and the query.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+public static class Service {
+	static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+	// A row matches when each of its "_name" fields equals the query's value of name.
+	static bool matches(JsonObject row, Dictionary<string, string> query) {
+		foreach (var field in row)
+			if (field.Key.StartsWith("_")) {
+				string name = field.Key.Substring(1);
+				if (!query.TryGetValue(name, out string value) || value != field.Value.ToString()) return false;
+			}
+		return true;
+	}
+
+	// The row as the client gets it: without the "_" fields, {host} pointing back at this server.
+	static JsonObject visible(JsonObject row, string host) {
+		JsonObject o = new JsonObject();
+		foreach (var field in row)
+			if (!field.Key.StartsWith("_"))
+				o[field.Key] = field.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String
+					? JsonValue.Create(v.ToString().Replace("{host}", host)) : field.Value?.DeepClone();
+		return o;
+	}
+
+	static JsonArray table(JsonObject data, string name) {
+		if (data[name] is JsonArray rows) return rows;
+		JsonArray created = new JsonArray();
+		data[name] = created;
+		return created;
+	}
+
+	static string rows(IEnumerable<JsonObject> found, string host, string none) {
+		JsonArray result = new JsonArray(found.Select(r => (JsonNode)visible(r, host)).ToArray());
+		return result.Count == 0 ? none : result.ToJsonString(options);
+	}
+
+	public static string answer(JsonObject data, string method, Dictionary<string, string> query, string host) {
+		switch (method) {
+			case "GetAndroidVerisonInfo": {
+				Version current = Version.Parse(query.GetValueOrDefault("sVersion", "0.0.0"));
+				var newer = table(data, "versions").OfType<JsonObject>()
+					.Where(r => matches(r, query) && Version.Parse(r["Version"].ToString()) > current);
+				return rows(newer.Take(1), host, "0");
+			}
+			case "MobileRegisterByRoleID": {
+				bool known = table(data, "GetUserInforDeviceTokenMetion").OfType<JsonObject>().Any(r => matches(r, query))
+					|| table(data, "registrations").OfType<JsonObject>().Any(r => matches(r, query));
+				if (known) return "1";
+				table(data, "registrations").Add(new JsonObject {
+					["_sMIME"] = query.GetValueOrDefault("sMIME"), ["_sRoleID"] = query.GetValueOrDefault("sRoleID"),
+					["SFZMHM"] = query.GetValueOrDefault("sSFZMHM"), ["XM"] = query.GetValueOrDefault("sXM")
+				});
+				return "0";
+			}
+			case "LoginLog":
+				table(data, "loginLogs").Add(new JsonObject(query.Select(q => new KeyValuePair<string, JsonNode>(q.Key, q.Value))));
+				return "0";
+		}
+		if (!(data[method] is JsonArray found)) return null;
+		return rows(found.OfType<JsonObject>().Where(r => matches(r, query)), host, none(data, method));
+	}
+
+	// What a method answers when nothing is found ("1" unless data.json's "none" says otherwise).
+	static string none(JsonObject data, string method) {
+		return data["none"]?[method]?.ToString() ?? "1";
+	}
+}
