@@ -66,4 +66,32 @@ public static partial class Scenes {
 		}
 		return root;
 	}
+
+	static GameObject panelUpdate() {
+		GameObject root = prefab("PanelUpdate");
+		PanelUpdate panel = root.AddComponent<PanelUpdate>();
+		panel.up = topBar(root, "up", "版本更新").GetComponent<tk2dCameraAnchor>();
+		panel.down = make("down", root, 0, -4.8f).AddComponent<tk2dCameraAnchor>();
+		panel.codename = text(root, "codename").gameObject;
+		panel.nameSprite = sliced(root, "nameBG", "frame_name", 0, 0.5f);
+		panel.nameText = text(panel.nameSprite.gameObject, "name");
+		panel.infoSprite = sliced(root, "infoBG", "frame_info");
+		panel.infoText = text(panel.infoSprite.gameObject, "info");
+		panel.jinduProgress = sliced(root, "jindu", "jindu", -2.9f, -1);
+		panel.loading = sliced(root, "loading", "loading").gameObject;
+		panel.button = button(root, "button", root, "onButton", "更 新", 0, -2);
+		button(root, "buttonDebug", root, "onDebugPress", null, 0, 4);
+		return root;
+	}
+
+	static GameObject panelHtml() {
+		GameObject root = prefab("PanelHtml");
+		PanelHtml panel = root.AddComponent<PanelHtml>();
+		root.transform.localPosition = new Vector3(6.4f, 0, -3);
+		panel.upL1 = topBar(root, "upL1", "");
+		panel.pTop = make("pTop", panel.upL1, 0, -0.9f);
+		button(panel.upL1, "buttonBack", root, "onButtonBack", "返 回", -2.8f, -0.4f);
+		panel.htmlBox = make("htmlBox", root).AddComponent<BoxCollider>();
+		return root;
+	}
 }

@@ -70,8 +70,11 @@ public static partial class Scenes {
 		menu.fxNum = text(root, "fxNum", "", 2.4f, 4.4f);
 		menu.updateLoading = spinner(root, "updateLoading");
 		menu.updateLoading.SetActive(false);
-		button(root, "buttonCheckUpdate", root, "checkUpdate", "检查更新", 0, -4.4f);
+		button(root, "buttonCheckUpdate", root, "checkUpdate", "检查更新", -1.6f, -4.4f);
+		button(root, "buttonUpdate", root, "onButtonUpdate", "版本更新", 1.6f, -4.4f);
 		menu.panel_updateMiniInstantiate = panelUpdateMini();
+		menu.panel_updateInstantiate = panelUpdate();
+		menu.panel_htmlInstantiate = panelHtml();
 		if (zx) menu.panel_selectInstantiate = panelSelectZX();
 		return root;
 	}
@@ -100,6 +103,7 @@ public static partial class Scenes {
 		page.AddComponent<BoxCollider>();
 		page.AddComponent<tk2dUIItem>();
 		title.InstantiateSp = page;
+		title.panel_htmlInstantiate = panelHtml();
 		return root;
 	}
 }

@@ -33,6 +33,7 @@ public static partial class Scenes {
 	static GameObject make(string name, GameObject parent = null, float x = 0, float y = 0) {
 		GameObject go = new GameObject(name);
 		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.localScale = Vector3.one;
 		go.transform.localPosition = new Vector3(x, y, 0);
 		return go;
 	}

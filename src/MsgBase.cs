@@ -403,14 +403,16 @@ public class MsgBase : MonoBehaviour {
 			string dataOriginalStr = string.Empty;
 			IDictionary<string,IJsonNode> oneData = dataList[i-1].asDict();
 			
-			//判断是否已经阅读无须重复
-			if( StaticValue.dicInfoIDUnCheck.Contains( oneData["MsgID"].ToString() ) )
+			//判断是否已经阅读无须重复; 已读的不计未读, 已存的不再存
+			bool isRead = oneData.ContainsKey("ReadTag") && oneData["ReadTag"].ToString().Equals("1");
+			if( StaticValue.dicInfoIDUnCheck.Contains( oneData["MsgID"].ToString() ) || ( isRead && getInfoConfirm().Contains("\"MsgID\":\"" + oneData["MsgID"].ToString() + "\"") ) )
 			{
 			}
 			else
 			{
 				ii++;
-				StaticValue.dicInfoIDUnCheck.Add( oneData["MsgID"].ToString() );
+				if( !isRead )
+					StaticValue.dicInfoIDUnCheck.Add( oneData["MsgID"].ToString() );
 				
 				dataOriginalStr="{\"MsgID\":\""+oneData["MsgID"].ToString()
 					+"\",\"FromPersonName\":\""+ MyTool.getDataEncode( oneData["FromPersonName"].ToString() )

@@ -201,6 +201,13 @@ public class PanelMenuZX : MonoBehaviour {
 
 	}
 
+	void onButtonUpdate(){
+
+		LockScreen.getInstance ().lockAll ();
+		GameObject go = Instantiate (panel_updateInstantiate) as GameObject;
+		go.SendMessage ("init", string.Empty);
+	}
+
 	void onZXChangeDone(string num){
 
 		fxNum.text = num +" 队";

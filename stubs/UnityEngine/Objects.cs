@@ -170,12 +170,17 @@ namespace UnityEngine {
 
 		public Transform parent {
 			get { return parentTransform; }
+			// As in Unity, the object keeps its place and size in the world.
 			set {
+				Vector3 world = position, scale = lossyScale;
 				if (parentTransform != null) parentTransform.children.Remove(this);
 				else Engine.roots.Remove(gameObject);
 				parentTransform = value;
 				if (value != null) value.children.Add(this);
 				else Engine.roots.Add(gameObject);
+				position = world;
+				Vector3 p = value == null ? Vector3.one : value.lossyScale;
+				localScale = new Vector3(div(scale.x, p.x), div(scale.y, p.y), div(scale.z, p.z));
 			}
 		}
 

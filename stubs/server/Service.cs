@@ -59,12 +59,27 @@ public static class Service {
 				});
 				return "0";
 			}
+			case "GetMsgInfoForMaster_RoleID":
+				return rows(messages(data, query).Where(r => r["ReadTag"].ToString() != "1"), host, "0");
+			case "ReloadGetMsgInfoForMaster_RoleID":
+				return rows(messages(data, query).Take(30), host, "0");
+			case "UpdateReadTagForMaster": {
+				string[] ids = query.GetValueOrDefault("IDLIST", "").Split(',', '|');
+				foreach (JsonObject r in table(data, "messages").OfType<JsonObject>())
+					if (r["_sDBName"]?.ToString() == query.GetValueOrDefault("sDBName") && ids.Contains(r["MsgID"].ToString())) r["ReadTag"] = "1";
+				return "0";
+			}
 			case "LoginLog":
 				table(data, "loginLogs").Add(new JsonObject(query.Select(q => new KeyValuePair<string, JsonNode>(q.Key, q.Value))));
 				return "0";
 		}
 		if (!(data[method] is JsonArray found)) return null;
 		return rows(found.OfType<JsonObject>().Where(r => matches(r, query)), host, none(data, method));
+	}
+
+	// The operator's messages of that school, newest first.
+	static IEnumerable<JsonObject> messages(JsonObject data, Dictionary<string, string> query) {
+		return table(data, "messages").OfType<JsonObject>().Where(r => matches(r, query)).OrderByDescending(r => r["SendTime"].ToString());
 	}
 
 	// What a method answers when nothing is found ("1" unless data.json's "none" says otherwise).
