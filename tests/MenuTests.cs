@@ -76,4 +76,15 @@ public class MenuTests {
 			Assert.Contains("key menu", screen);
 		}
 	}
+
+	[Fact]
+	public void aFailedOrHiddenImageHasNoPage() {
+		using (App app = new App(data: "banner")) {
+			string screen = app.Do("tap login/buttonLogin", "swipe title/1 -50");
+			Assert.Contains("title/2 [texture 640x209]", screen);
+			Assert.Equal(2, screen.Split("title/dot(Clone)").Length - 1);
+			screen = app.Do("swipe title/2 -50");
+			Assert.Contains("title/1 [localHead]", screen);
+		}
+	}
 }

@@ -195,7 +195,7 @@ namespace UnityEngine {
 		public float progress { get { return done ? 1 : received; } }
 		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
-		public Texture2D texture { get { return Texture2D.fromPng(data); } }
+		public Texture2D texture { get { return Texture2D.fromPng(data) ?? new Texture2D(8, 8); } }
 		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return HttpUtility.UrlEncode(s, Encoding.UTF8); }
