@@ -142,6 +142,10 @@ public static class Player {
 		if (sprite != null && !sprite.color.Equals(Color.white)) sb.Append(" " + sprite.color);
 		SpriteRenderer sr = t.GetComponent<SpriteRenderer>();
 		if (sr != null && sr.sprite != null) sb.Append(" [" + sr.sprite.name + "]");
+		MeshRenderer mesh = t.GetComponent<MeshRenderer>();
+		if (mesh != null && !mesh.enabled) sb.Append(" hidden");
+		tk2dSpriteAnimator animator = t.GetComponent<tk2dSpriteAnimator>();
+		if (animator != null && animator.Playing) sb.Append(" playing");
 		WebViewBehavior web = t.GetComponent<WebViewBehavior>();
 		if (web != null && web.visible) sb.Append(" <" + web.url + ">");
 		sb.AppendLine();

@@ -94,4 +94,46 @@ public static partial class Scenes {
 		panel.htmlBox = make("htmlBox", root).AddComponent<BoxCollider>();
 		return root;
 	}
+
+	// The light and voice exam sounds: two tabs, each clip button named as its Resources/sound clip.
+	static GameObject panelVoice() {
+		GameObject root = prefab("PanelVoice");
+		PanelVoice panel = root.AddComponent<PanelVoice>();
+		panel.buttonPress = new Color(0.8f, 0.8f, 0.8f);
+		panel.pTop = make("pTop", root, 0, -1);
+		panel.buttonLight = tab(root, "buttonLight", "onButtonLight", "title1", -1.2f);
+		panel.buttonVoice = tab(root, "buttonVoice", "onButtonVoice", "title2", 1.2f);
+		button(root, "buttonBack", root, "onBack", "返 回", -2.8f, -0.3f);
+		panel.panelLight = make("panelLight", root);
+		panel.panelVoice = make("panelVoice", root);
+		tk2dUIScrollableArea area = panel.panelVoice.AddComponent<tk2dUIScrollableArea>();
+		area.contentContainer = make("content", panel.panelVoice);
+		panel.buttonLights = clips(panel.panelLight, "light");
+		panel.buttonVoices = clips(area.contentContainer, "voice");
+		GameObject play = prefab("playVoice");
+		play.AddComponent<tk2dSprite>().spriteName = "playVoice";
+		play.AddComponent<tk2dSpriteAnimator>();
+		panel.playVoiceInstantiate = play;
+		return root;
+	}
+
+	static GameObject tab(GameObject root, string name, string method, string sprite, float x) {
+		GameObject go = make(name, root, x, -0.5f);
+		go.AddComponent<tk2dSprite>().spriteName = sprite;
+		go.AddComponent<BoxCollider>();
+		tk2dUIItem item = go.AddComponent<tk2dUIItem>();
+		item.sendMessageTarget = root;
+		item.SendMessageOnClickMethodName = method;
+		return go;
+	}
+
+	static GameObject[] clips(GameObject parent, string name) {
+		GameObject[] buttons = new GameObject[3];
+		for (int i = 0; i < buttons.Length; i++) {
+			buttons[i] = button(parent, name + (i + 1), null, "", null, 0, -2 - i * 1.2f);
+			sliced(buttons[i], "button", "speaker").gameObject.AddComponent<MeshRenderer>();
+			text(buttons[i], "t", (name == "light" ? "灯光" : "语音") + (i + 1));
+		}
+		return buttons;
+	}
 }

@@ -75,7 +75,7 @@ public static partial class Scenes {
 		menu.panel_updateMiniInstantiate = panelUpdateMini();
 		menu.panel_updateInstantiate = panelUpdate();
 		menu.panel_htmlInstantiate = panelHtml();
-		if (zx) menu.panel_selectInstantiate = panelSelectZX();
+		menu.panel_selectInstantiate = zx ? panelSelectZX() : panelVoice();
 		return root;
 	}
 
