@@ -29,7 +29,7 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
-		[SerializeField] public bool enabled = true;
+		public bool enabled = true;
 		public int sortingOrder;
 
 		// A renderer's bounds come from what it draws; only TextMesh has a size here.

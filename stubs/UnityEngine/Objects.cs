@@ -80,10 +80,8 @@ namespace UnityEngine {
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = this;
 			components.Add(c);
-			if (c is Renderer == false) {
-				RequireComponent rc = type.GetCustomAttribute<RequireComponent>(true);
-				if (rc != null && GetComponent(rc.type) == null) AddComponent(rc.type);
-			}
+			RequireComponent rc = type.GetCustomAttribute<RequireComponent>(true);
+			if (rc != null && GetComponent(rc.type) == null) AddComponent(rc.type);
 			if (!Cloner.suspended) Engine.created(c);
 			return c;
 		}
