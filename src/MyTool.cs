@@ -1,4 +1,5 @@
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.RegularExpressions;
 using System.Xml;
 using UnityEngine;
@@ -40,23 +41,7 @@ public class MyTool {
 	/// A value made safe inside a JSON string: quotes, backslashes and control characters escaped.
 	/// </summary>
 	public static string getDataEncode(string str) {
-		StringBuilder sb = new StringBuilder();
-		foreach (char c in str) {
-			if (c == '"' || c == '\\') {
-				sb.Append('\\').Append(c);
-			} else if (c == '\n') {
-				sb.Append("\\n");
-			} else if (c == '\r') {
-				sb.Append("\\r");
-			} else if (c == '\t') {
-				sb.Append("\\t");
-			} else if (c < ' ') {
-				sb.Append("\\u").Append(((int)c).ToString("x4"));
-			} else {
-				sb.Append(c);
-			}
-		}
-		return sb.ToString();
+		return JavaScriptEncoder.UnsafeRelaxedJsonEscaping.Encode(str);
 	}
 
 	public static string getLetterAndNumberByRegex(string str) {

@@ -63,8 +63,7 @@ namespace UnityEngine {
 		internal static void setActiveTree(GameObject go, bool active, bool inHierarchy) {
 			if (!inHierarchy) return;
 			foreach (GameObject g in go.transform.tree().ToArray()) {
-				if (g != go && !g.activeSelf) continue;
-				if (g != go && !activeUpTo(g, go)) continue;
+				if (!activeUpTo(g, go)) continue;
 				foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToArray()) {
 					if (active) {
 						if (!mb.awoken) mb.createdFrame = frame;
@@ -201,7 +200,6 @@ namespace UnityEngine {
 			foreach (GameObject root in roots.ToArray())
 				if (!root.keep) Object.Destroy(root);
 			destroyNow();
-			coroutines.RemoveAll(c => c.finished || c.owner.destroyed);
 			loadedLevel = name;
 			scenes[name]();
 			foreach (GameObject root in roots.ToArray())
