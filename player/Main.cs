@@ -137,6 +137,7 @@ public static class Player {
 		sb.Append(path);
 		TextMesh text = t.GetComponent<TextMesh>();
 		if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");
+		if (text != null && !text.color.Equals(Color.white)) sb.Append(" " + text.color);
 		tk2dBaseSprite sprite = t.GetComponent<tk2dBaseSprite>();
 		if (sprite != null && sprite.spriteName != "") sb.Append(" [" + sprite.spriteName + "]");
 		if (sprite != null && !sprite.color.Equals(Color.white)) sb.Append(" " + sprite.color);

@@ -5,7 +5,7 @@ using UnityEngine;
 public static partial class Scenes {
 	static void login(bool fx, bool jly, bool zx) {
 		assets = null;
-		GameObject menu = menuPanel(zx);
+		GameObject menu = menuPanel(fx, jly, zx);
 		GameObject title = zx ? null : titleBanner(menu);
 
 		GameObject msg = make("msg");
@@ -48,7 +48,7 @@ public static partial class Scenes {
 	}
 
 	// The menu: eight buttons (left column 0, 1, 3, 7), the message badge, the branch count.
-	static GameObject menuPanel(bool zx) {
+	static GameObject menuPanel(bool fx, bool jly, bool zx) {
 		GameObject root = make("menu");
 		PanelMenuZX menu = root.AddComponent<PanelMenuZX>();
 		menu.head = sliced(root, "head", "head", 0, 3.75f).gameObject;
@@ -76,6 +76,7 @@ public static partial class Scenes {
 		menu.panel_updateInstantiate = panelUpdate();
 		menu.panel_htmlInstantiate = panelHtml();
 		menu.panel_selectInstantiate = zx ? panelSelectZX() : panelVoice();
+		menu.panel_buttonL1Instantiate = fx ? panelStudents<PanelButtonL1FX>(true) : jly ? panelStudents<PanelButtonL1JLY>(false) : panelStudents<PanelButtonL1>(false);
 		return root;
 	}
 

@@ -83,4 +83,70 @@ public static partial class Scenes {
 		text(up, "title", title);
 		return up;
 	}
+
+	// Sets the script's field of that name, as a prefab file links it, when the script has one.
+	static void link(Component script, string field, object value) {
+		System.Reflection.FieldInfo f = script.GetType().GetField(field);
+		if (f == null) return;
+		if (f.FieldType == typeof(TextMesh) && value is GameObject go) value = go.GetComponent<TextMesh>();
+		f.SetValue(script, value);
+	}
+
+	// A list screen: parked a screen's width aside, its spinner, and a top bar with the title, back and
+	// refresh (hidden until a level asks for it).
+	static GameObject listPanel<T>(string title, out T panel) where T : MonoBehaviour {
+		GameObject root = prefab(typeof(T).Name);
+		root.transform.localPosition = new Vector3(6.4f, 0, -2);
+		panel = root.AddComponent<T>();
+		GameObject progress = spinner(root, "progress");
+		progress.SetActive(false);
+		link(panel, "progress", progress);
+		GameObject top = topBar(root, "top", title);
+		link(panel, "title", top.transform.Find("title").gameObject);
+		link(panel, "buttonBack", button(top, "buttonBack", root, "onButtonBack", "返 回", -2.8f, -0.4f));
+		GameObject reflesh = button(top, "buttonReflesh", root, "onButtonReflesh", "刷 新", 2.6f, -0.4f);
+		reflesh.SetActive(false);
+		link(panel, "buttonReflesh", reflesh);
+		return root;
+	}
+
+	// One level of a list screen (upL<n>, at the screen top; all but the first parked aside): its
+	// scroll area below the top bar (panel_scorll<lv>, content<lv>), its tile prefab and its tip bar,
+	// linked into the script under the level's names.
+	static GameObject listLevel(GameObject root, Component panel, string lv, GameObject tilePrefab, string tip) {
+		GameObject layer = make("upL" + lv.Substring(2), root, lv == "lv1" ? 0 : 6.4f, 4.8f);
+		layer.AddComponent<tk2dCameraAnchor>();
+		sliced(layer, "bg", "bg", 0, -4.8f);
+		if (panel == null) return layer;
+		link(panel, layer.name, layer);
+		GameObject scroll = make("panel_scorll" + lv, layer, 0, -4.8f);
+		tk2dUIScrollableArea area = scroll.AddComponent<tk2dUIScrollableArea>();
+		area.contentContainer = make("content" + lv, scroll);
+		area.scrollBar = make("scrollBar", scroll, 3, 0).AddComponent<tk2dUIScrollbar>();
+		area.SendMessageTarget = root;
+		area.SendMessageOnScrollMethodName = "onScroll";
+		link(panel, scroll.name, scroll);
+		link(panel, area.contentContainer.name, area.contentContainer);
+		link(panel, "tileInstantiate" + lv, tilePrefab);
+		if (tip != null) {
+			GameObject bar = sliced(scroll, tip, "tip", 0, 3.528f).gameObject;
+			text(bar, "text", "点击查看详情");
+			button(bar, "buttonClose", root, "onButtonClose", "×", 2.9f, 0);
+			bar.SetActive(false);
+			link(panel, tip, bar);
+		}
+		return layer;
+	}
+
+	// A list tile: a touchable background (a hidden highlight where the script shows it) with a
+	// text child for each field.
+	static GameObject tile(string name, bool highlight, params string[] fields) {
+		GameObject go = prefab(name);
+		go.AddComponent<tk2dSlicedSprite>().spriteName = name;
+		if (highlight) go.AddComponent<MeshRenderer>().enabled = false;
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<tk2dUIItem>();
+		for (int i = 0; i < fields.Length; i++) text(go, fields[i], "", i % 2 * 2.4f - 2.4f, 0.3f - i / 2 * 0.3f);
+		return go;
+	}
 }

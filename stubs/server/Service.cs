@@ -73,8 +73,11 @@ public static class Service {
 				table(data, "loginLogs").Add(new JsonObject(query.Select(q => new KeyValuePair<string, JsonNode>(q.Key, q.Value))));
 				return "0";
 		}
-		if (!(data[method] is JsonArray found)) return null;
-		return rows(found.OfType<JsonObject>().Where(r => matches(r, query)), host, none(data, method));
+		if (!(data[method] is JsonArray all)) return null;
+		List<JsonObject> found = all.OfType<JsonObject>().Where(r => matches(r, query)).ToList();
+		// The methods that answer "name:count;..." rather than rows keep that answer in "text".
+		if (found.Count > 0 && found[0]["text"] != null) return found[0]["text"].ToString();
+		return rows(found, host, none(data, method));
 	}
 
 	// The operator's messages of that school, newest first.
