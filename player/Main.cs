@@ -131,9 +131,10 @@ public static class Player {
 		Console.Write(sb.ToString());
 	}
 
-	// A panel moved a screen's width aside (6.4 units) is out of sight, with all it holds.
+	// A panel moved a screen's width aside (6.4 units), or a screen's height (9.6) away, is out of
+	// sight, with all it holds.
 	static void showTree(Transform t, string path, StringBuilder sb) {
-		if (Math.Abs(t.position.x) >= 5) return;
+		if (Math.Abs(t.position.x) >= 5 || Math.Abs(t.position.y) >= 9.6f) return;
 		sb.Append(path);
 		TextMesh text = t.GetComponent<TextMesh>();
 		if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(" \"" + text.text.Replace("\n", "\\n") + "\"");

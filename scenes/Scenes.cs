@@ -93,7 +93,7 @@ public static partial class Scenes {
 	}
 
 	// A list screen: parked a screen's width aside, its spinner, and a top bar with the title, back and
-	// refresh (hidden until a level asks for it).
+	// refresh.
 	static GameObject listPanel<T>(string title, out T panel) where T : MonoBehaviour {
 		GameObject root = prefab(typeof(T).Name);
 		root.transform.localPosition = new Vector3(6.4f, 0, -2);
@@ -104,9 +104,7 @@ public static partial class Scenes {
 		GameObject top = topBar(root, "top", title);
 		link(panel, "title", top.transform.Find("title").gameObject);
 		link(panel, "buttonBack", button(top, "buttonBack", root, "onButtonBack", "返 回", -2.8f, -0.4f));
-		GameObject reflesh = button(top, "buttonReflesh", root, "onButtonReflesh", "刷 新", 2.6f, -0.4f);
-		reflesh.SetActive(false);
-		link(panel, "buttonReflesh", reflesh);
+		link(panel, "buttonReflesh", button(top, "buttonReflesh", root, "onButtonReflesh", "刷 新", 2.6f, -0.4f));
 		return root;
 	}
 

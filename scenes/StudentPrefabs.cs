@@ -5,7 +5,9 @@ using UnityEngine;
 public static partial class Scenes {
 	static GameObject panelStudents<T>(bool fx) where T : MonoBehaviour {
 		GameObject root = listPanel<T>("进度统计", out T panel);
-		link(panel, "buttonStatistics", button(root.transform.Find("top").gameObject, "buttonStatistics", root, "onButtonStatistics", "统 计", 2.6f, -0.4f));
+		Transform top = root.transform.Find("top");
+		top.Find("buttonReflesh").gameObject.SetActive(false);
+		link(panel, "buttonStatistics", button(top.gameObject, "buttonStatistics", root, "onButtonStatistics", "统 计", 2.6f, -0.4f));
 		GameObject student = tile("student", true, "XM", "SFZMHM", "xygw", "k1sj", "MOBILE", "XCKSSJ", "DABH", "gkdwname");
 		sliced(student, "gkdwnamebg", "frame_unit");
 		button(student, "buttonCall", null, "", "电话", 2.4f, 0.6f);
