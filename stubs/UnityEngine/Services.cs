@@ -150,6 +150,7 @@ namespace UnityEngine {
 		public static int pending { get { return running; } }
 
 		volatile bool done;
+		int createdFrame;
 		float received;
 		byte[] data;
 		public string url { get; private set; }
@@ -159,6 +160,7 @@ namespace UnityEngine {
 
 		public WWW(string url, WWWForm form) {
 			this.url = url;
+			createdFrame = Engine.frame;
 			Interlocked.Increment(ref running);
 			Task.Run(() => fetch(form));
 		}
@@ -191,8 +193,9 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool isDone { get { return done; } }
-		public float progress { get { return done ? 1 : received; } }
+		// As in Unity, a request is never done within the frame that made it.
+		public bool isDone { get { return done && Engine.frame > createdFrame; } }
+		public float progress { get { return isDone ? 1 : received; } }
 		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
 		public Texture2D texture { get { return Texture2D.fromPng(data) ?? new Texture2D(8, 8); } }
