@@ -8,10 +8,7 @@ public static partial class Scenes {
 		Transform top = root.transform.Find("top");
 		top.Find("buttonReflesh").gameObject.SetActive(false);
 		link(panel, "buttonStatistics", button(top.gameObject, "buttonStatistics", root, "onButtonStatistics", "统 计", 2.6f, -0.4f));
-		GameObject student = tile("student", true, "XM", "SFZMHM", "xygw", "k1sj", "MOBILE", "XCKSSJ", "DABH", "gkdwname");
-		sliced(student, "gkdwnamebg", "frame_unit");
-		button(student, "buttonCall", null, "", "电话", 2.4f, 0.6f);
-		button(student, "buttonPerson", null, "", "计时", 2.4f, -0.6f);
+		GameObject student = studentTile(true, "gkdwname", "XM", "SFZMHM", "xygw", "k1sj", "MOBILE", "XCKSSJ", "DABH");
 		GameObject stage = tile("stage", true, "name", "nameState", "info1", "info2");
 		GameObject year = tile("year", false, "info1", "info2");
 		GameObject flow = tile("flow", false, "info1", "info2", "info3");
@@ -30,5 +27,15 @@ public static partial class Scenes {
 			link(panel, "upL3_p2", listLevel(root, null, "lv3_p2", null, null));
 		}
 		return root;
+	}
+
+	// A student tile: its fields, the unit name with its background, the call and timing buttons.
+	static GameObject studentTile(bool highlight, string unit, params string[] fields) {
+		GameObject student = tile("student", highlight, fields);
+		text(student, unit);
+		sliced(student, unit + "bg", "frame_unit");
+		button(student, "buttonCall", null, "", "电话", 2.4f, 0.6f);
+		button(student, "buttonPerson", null, "", "计时", 2.4f, -0.6f);
+		return student;
 	}
 }

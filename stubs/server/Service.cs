@@ -9,21 +9,23 @@ using System.Text.Json.Nodes;
 public static class Service {
 	static readonly JsonSerializerOptions options = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
-	// A row matches when each of its "_name" fields equals the query's value of name.
+	// A row matches when each of its "_name" fields equals the query's value of name, and each of its
+	// "~name" fields holds that value (as typed, in any case).
 	static bool matches(JsonObject row, Dictionary<string, string> query) {
 		foreach (var field in row)
-			if (field.Key.StartsWith("_")) {
+			if (field.Key.StartsWith("_") || field.Key.StartsWith("~")) {
 				string name = field.Key.Substring(1);
-				if (!query.TryGetValue(name, out string value) || value != field.Value.ToString()) return false;
+				if (!query.TryGetValue(name, out string value)) return false;
+				if (field.Key[0] == '_' ? value != field.Value.ToString() : !field.Value.ToString().Contains(value, StringComparison.OrdinalIgnoreCase)) return false;
 			}
 		return true;
 	}
 
-	// The row as the client gets it: without the "_" fields, {host} pointing back at this server.
+	// The row as the client gets it: without the "_" and "~" fields, {host} pointing back at this server.
 	static JsonObject visible(JsonObject row, string host) {
 		JsonObject o = new JsonObject();
 		foreach (var field in row)
-			if (!field.Key.StartsWith("_"))
+			if (!field.Key.StartsWith("_") && !field.Key.StartsWith("~"))
 				o[field.Key] = field.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String
 					? JsonValue.Create(v.ToString().Replace("{host}", host)) : field.Value?.DeepClone();
 		return o;
