@@ -71,6 +71,10 @@ public static class Service {
 					if (r["_sDBName"]?.ToString() == query.GetValueOrDefault("sDBName") && ids.Contains(r["MsgID"].ToString())) r["ReadTag"] = "1";
 				return "0";
 			}
+			case "Get_ExamInfo_Summary_FOR_School":
+			case "Get_ExamInfo_Summary_FOR_GKDW":
+			case "Get_ExamInfo_Summary_FOR_JLY":
+				return summary(data, query);
 			case "LoginLog":
 				table(data, "loginLogs").Add(new JsonObject(query.Select(q => new KeyValuePair<string, JsonNode>(q.Key, q.Value))));
 				return "0";
@@ -80,6 +84,20 @@ public static class Service {
 		// The methods that answer "name:count;..." rather than rows keep that answer in "text".
 		if (found.Count > 0 && found[0]["text"] != null) return found[0]["text"].ToString();
 		return rows(found, host, none(data, method));
+	}
+
+	// The exam results from begin to end ("daysAgo" and "monthsAgo" place each one before today):
+	// three totals, then "subject:all:passed:rate%" for each subject; "0" when there is none.
+	static string summary(JsonObject data, Dictionary<string, string> query) {
+		DateTime begin = DateTime.Parse(query.GetValueOrDefault("begin")), end = DateTime.Parse(query.GetValueOrDefault("end"));
+		var results = table(data, "examResults").OfType<JsonObject>().Where(r => matches(r, query)).Where(r => {
+			DateTime day = DateTime.Today.AddMonths(-(int)r["monthsAgo"]).AddDays(-(int)r["daysAgo"]);
+			return day >= begin && day <= end;
+		}).ToList();
+		if (results.Count == 0) return "0";
+		Func<IEnumerable<JsonObject>, string> counts = rs => rs.Count() + ":" + rs.Count(r => r["pass"].ToString() == "2") + ":" + rs.Count(r => r["pass"].ToString() == "2") * 100 / rs.Count() + "%";
+		string[] all = counts(results).Split(':');
+		return "参考人次:" + all[0] + ";合格人次:" + all[1] + ";合格率:" + all[2] + string.Concat(results.GroupBy(r => r["KEMU"].ToString()).Select(g => ";" + g.Key + ":" + counts(g)));
 	}
 
 	// The operator's messages of that school, newest first.
