@@ -1,6 +1,6 @@
 // The screens listed under a picked filter: the appointments (PanelButtonL4, PanelButtonL4JLY: a
-// subject and a period, then one student's appointments) and the exam summary (PanelButtonR4: a
-// time span).
+// subject and a period, then one student's appointments), the exam summary (PanelButtonR4: a time
+// span) and the exam places' draws (PanelButtonR3: seven filter rows).
 using UnityEngine;
 
 public static partial class Scenes {
@@ -39,6 +39,37 @@ public static partial class Scenes {
 		return root;
 	}
 
+	static GameObject panelDraws() {
+		GameObject root = listPanel<PanelButtonR3>("预约中签助手", out PanelButtonR3 panel);
+		filterButton(root, panel, "筛 选");
+		GameObject draw = tile("draw", true, "ZQC", "ExamPlace", "ExamDate", "ZHSJ", "CC", "CX", "PTYYRS", "PTJHRS");
+		sliced(draw, "ZQCbg", "frame_count");
+		sliced(draw, "ExamPlacebg", "frame_unit");
+		listLevel(root, panel, "lv1", draw, "tip");
+		GameObject content = listLevel(root, panel, "lv2_filter", null, null).transform.Find("panel_scorlllv2_filter").Find("contentlv2_filter").gameObject;
+		string[][] rows = {
+			new[] { "shijianduan", "近7天", "近15天", "近30天", "上周", "本周", "下周", "上月", "本月" },
+			new[] { "shijiancha", "全部", "3天", "7天", "15天", "20天", "30天" },
+			new[] { "fensuo", "全部", "津东分所", "津南分所", "津西分所", "津北分所", "滨海分所", "市所" },
+			new[] { "kemu", "科目一", "科目二", "科目三", "科目四" },
+			new[] { "kaochang", "全部" },
+			new[] { "chexing", "全部", "A1", "A2", "A3", "B1", "B2", "C1", "C2", "C3" },
+			new[] { "paixu", "按中签时间差排序", "按考场排序" }
+		};
+		panel.array = new GameObject[rows.Length];
+		panel.arrows = new GameObject[rows.Length];
+		for (int i = 0; i < rows.Length; i++) {
+			panel.array[i] = make(rows[i][0], content);
+			text(panel.array[i], "name");
+			button(panel.array[i], "button", null, "", null, 2.4f, 0);
+			for (int j = 1; j < rows[i].Length; j++) text(option(panel.array[i], j.ToString()), "name", rows[i][j]);
+			panel.arrows[i] = sliced(content, "arrow" + (i + 1), "arrow").gameObject;
+		}
+		panel.xInstantiate = option(null, "place");
+		text(panel.xInstantiate, "name");
+		return root;
+	}
+
 	// The top bar's filter button, its label in "t".
 	static void filterButton(GameObject root, Component panel, string label) {
 		GameObject filter = button(root.transform.Find("top").gameObject, "buttonFilter", root, "onButtonFilter", null, 1.4f, -0.4f);
@@ -46,9 +77,10 @@ public static partial class Scenes {
 		link(panel, "buttonFilter", filter);
 	}
 
-	// A touchable option row named by its code.
+	// A touchable option row named by its code (a prefab when it has no parent).
 	static GameObject option(GameObject parent, string code, float y = 0) {
-		GameObject row = sliced(parent, code, "option", 0, y).gameObject;
+		GameObject row = parent == null ? prefab(code) : make(code, parent, 0, y);
+		row.AddComponent<tk2dSlicedSprite>().spriteName = "option";
 		row.AddComponent<BoxCollider>();
 		row.AddComponent<tk2dUIItem>();
 		return row;

@@ -78,7 +78,7 @@ public static partial class Scenes {
 		menu.panel_selectInstantiate = zx ? panelSelectZX() : panelVoice();
 		menu.panel_buttonL1Instantiate = fx ? panelStudents<PanelButtonL1FX>(true) : jly ? panelStudents<PanelButtonL1JLY>(false) : panelStudents<PanelButtonL1>(false);
 		menu.panel_buttonL3Instantiate = panelCars();
-		menu.panel_buttonR2Instantiate = jly ? panelCoachStudents() : null;
+		menu.panel_buttonR2Instantiate = jly ? panelCoachStudents() : panelDraws();
 		menu.panel_buttonR1Instantiate = jly ? panelAppointments<PanelButtonL4JLY>() : panelAppointments<PanelButtonL4>();
 		menu.panel_buttonR4Instantiate = panelSummary();
 		menu.panel_buttonL2Instantiate = fx ? panelExams<PanelButtonL2FX>(true) : jly ? panelExams<PanelButtonL2JLY>(false) : panelExams<PanelButtonL2>(false);

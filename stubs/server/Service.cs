@@ -75,6 +75,18 @@ public static class Service {
 			case "Get_ExamInfo_Summary_FOR_GKDW":
 			case "Get_ExamInfo_Summary_FOR_JLY":
 				return summary(data, query);
+			case "ZhongQianSrch": {
+				// A filter left empty takes all; ZQC keeps the draws at most that many days before the exam.
+				string zqc = query.GetValueOrDefault("ZQC", "");
+				var draws = table(data, "ZhongQianSrch").OfType<JsonObject>().Where(r => matches(r, query)
+					&& (zqc == "" || int.Parse(r["ZQC"].ToString()) <= int.Parse(zqc))
+					&& new[] { "FFID:FSID", "KEMU:KEMU", "PlaceName:ExamPlace", "CX:CX" }.All(f => {
+						string value = query.GetValueOrDefault(f.Split(':')[0], "");
+						return value == "" || r[f.Split(':')[1]].ToString() == value;
+					}));
+				draws = query.GetValueOrDefault("Orderby") == "1" ? draws.OrderBy(r => int.Parse(r["ZQC"].ToString())) : draws.OrderBy(r => r["ExamPlace"].ToString());
+				return rows(draws, host, "1");
+			}
 			case "LoginLog":
 				table(data, "loginLogs").Add(new JsonObject(query.Select(q => new KeyValuePair<string, JsonNode>(q.Key, q.Value))));
 				return "0";
