@@ -13,8 +13,8 @@ public static partial class Scenes {
 		listLevel(root, panel, "lv1", student, null);
 		listLevel(root, panel, "lv2", tile("attempt", false, "LasUploadTime", "point"), null);
 		GameObject content = listLevel(root, panel, "lv2_filter", null, null).transform.Find("panel_scorlllv2_filter").Find("contentlv2_filter").gameObject;
-		link(panel, "arrowKemu", choices(content, "titleKemu", 3.778f, new[] { "1", "4" }, new[] { "科目一", "科目四" }));
-		link(panel, "arrowTime", choices(content, "titleTime", 3.038f, new[] { "1", "2", "3", "4" }, new[] { "近7天", "近15天", "近30天", "近90天" }));
+		link(panel, "arrowKemu", choices(content, "titleKemu", 3.778f, "arrowKemu", new[] { "科目一", "科目四" }, new[] { "1", "4" }));
+		link(panel, "arrowTime", choices(content, "titleTime", 3.038f, "arrowTime", new[] { "近7天", "近15天", "近30天", "近90天" }));
 		return root;
 	}
 
@@ -59,11 +59,8 @@ public static partial class Scenes {
 		panel.array = new GameObject[rows.Length];
 		panel.arrows = new GameObject[rows.Length];
 		for (int i = 0; i < rows.Length; i++) {
-			panel.array[i] = make(rows[i][0], content);
-			text(panel.array[i], "name");
-			button(panel.array[i], "button", null, "", null, 2.4f, 0);
-			for (int j = 1; j < rows[i].Length; j++) text(option(panel.array[i], j.ToString()), "name", rows[i][j]);
-			panel.arrows[i] = sliced(content, "arrow" + (i + 1), "arrow").gameObject;
+			panel.arrows[i] = choices(content, rows[i][0], 0, "arrow" + (i + 1), rows[i][1..]);
+			panel.array[i] = content.transform.Find(rows[i][0]).gameObject;
 		}
 		panel.xInstantiate = option(null, "place");
 		text(panel.xInstantiate, "name");
@@ -87,12 +84,13 @@ public static partial class Scenes {
 	}
 
 	// A filter row: the chosen option's "name", the arrow "button" that opens the options, and the
-	// option rows named by their codes; gives the mark that sits on the chosen one.
-	static GameObject choices(GameObject parent, string name, float y, string[] codes, string[] labels) {
+	// option rows named by their codes (1, 2, ... unless given); gives the mark that sits on the
+	// chosen one.
+	static GameObject choices(GameObject parent, string name, float y, string arrow, string[] labels, string[] codes = null) {
 		GameObject title = make(name, parent, 0, y);
 		text(title, "name");
 		button(title, "button", null, "", null, 2.4f, 0);
-		for (int i = 0; i < codes.Length; i++) text(option(title, codes[i]), "text", labels[i]);
-		return sliced(parent, "arrow" + name.Substring(5), "arrow").gameObject;
+		for (int i = 0; i < labels.Length; i++) text(option(title, codes == null ? (i + 1).ToString() : codes[i]), "name", labels[i]);
+		return sliced(parent, arrow, "arrow").gameObject;
 	}
 }

@@ -107,9 +107,13 @@ public static class Service {
 			return day >= begin && day <= end;
 		}).ToList();
 		if (results.Count == 0) return "0";
-		Func<IEnumerable<JsonObject>, string> counts = rs => rs.Count() + ":" + rs.Count(r => r["pass"].ToString() == "2") + ":" + rs.Count(r => r["pass"].ToString() == "2") * 100 / rs.Count() + "%";
-		string[] all = counts(results).Split(':');
-		return "参考人次:" + all[0] + ";合格人次:" + all[1] + ";合格率:" + all[2] + string.Concat(results.GroupBy(r => r["KEMU"].ToString()).Select(g => ";" + g.Key + ":" + counts(g)));
+		string[] counts(IEnumerable<JsonObject> rs) {
+			int all = rs.Count(), passed = rs.Count(r => r["pass"].ToString() == "2");
+			return new[] { all.ToString(), passed.ToString(), passed * 100 / all + "%" };
+		}
+		string[] total = counts(results);
+		return "参考人次:" + total[0] + ";合格人次:" + total[1] + ";合格率:" + total[2]
+			+ string.Concat(results.GroupBy(r => r["KEMU"].ToString()).Select(g => ";" + g.Key + ":" + string.Join(":", counts(g))));
 	}
 
 	// The operator's messages of that school, newest first.
