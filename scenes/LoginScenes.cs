@@ -1,16 +1,18 @@
 // The login scenes (login, loginFX, loginJLY, loginZX): the login and register panels, the menu,
-// the title banner (not in loginZX) and the msg object.
+// the title banner (not in loginZX's 总校模式) and the msg object.
 using UnityEngine;
 
 public static partial class Scenes {
 	static void login(bool fx, bool jly, bool zx) {
 		assets = null;
 		GameObject menu = menuPanel(fx, jly, zx);
-		GameObject title = zx ? null : titleBanner(menu);
+		// Login takes the 总校模式 (MsgZX, no banner) for ZONG_XIAO_XIAO_ZHANG only.
+		bool zxMode = zx && StaticValue.apkType == APK_TYPE.ZONG_XIAO_XIAO_ZHANG;
+		GameObject title = zxMode ? null : titleBanner(menu);
 
 		GameObject msg = make("msg");
 		msg.tag = "msg";
-		if (zx) msg.AddComponent<MsgZX>();
+		if (zxMode) msg.AddComponent<MsgZX>();
 		else msg.AddComponent<Msg>();
 
 		GameObject root = make("login");
@@ -91,6 +93,7 @@ public static partial class Scenes {
 		PanelTitle title = root.AddComponent<PanelTitle>();
 		title.panelMenu = menu;
 		title.localHead = button(root, "localHead", root, "", null);
+		title.localHead.name = "1";
 		title.localHead.GetComponent<tk2dUIItem>().SendMessageOnDownMethodName = "onDownTitle";
 		title.localHead.GetComponent<tk2dUIItem>().SendMessageOnUpMethodName = "onUpTitle";
 		title.moveContent = make("moveContent", root);

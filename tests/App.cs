@@ -13,6 +13,7 @@ public sealed class App : IDisposable {
 	static readonly string root = findRoot();
 	public readonly string dataFolder = Path.Combine(Path.GetTempPath(), "program-test-" + Guid.NewGuid());
 	readonly Process server, program;
+	readonly StringBuilder errors = new StringBuilder();
 
 	static string findRoot() {
 		string dir = AppContext.BaseDirectory;
@@ -41,17 +42,19 @@ public sealed class App : IDisposable {
 		program = start(Path.Combine(root, "bin", "Debug", "net10.0", "Program.dll"), apkType, p => {
 			p.Environment["SCHOOL_SERVICE"] = url + "/";
 			p.Environment["PERSISTENT_DATA"] = dataFolder;
-		});
+		}, errors);
 	}
 
-	static Process start(string dll, string args, Action<ProcessStartInfo> setup = null) {
+	static Process start(string dll, string args, Action<ProcessStartInfo> setup = null, StringBuilder errors = null) {
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + args) {
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
 			StandardOutputEncoding = Encoding.UTF8, UseShellExecute = false
 		};
 		setup?.Invoke(info);
 		Process p = Process.Start(info);
-		p.ErrorDataReceived += (s, e) => { };
+		p.ErrorDataReceived += (s, e) => {
+			if (errors != null) lock (errors) errors.AppendLine(e.Data);
+		};
 		p.BeginErrorReadLine();
 		return p;
 	}
@@ -64,6 +67,11 @@ public sealed class App : IDisposable {
 		string line;
 		while ((line = program.StandardOutput.ReadLine()) != null && line != "end") sb.AppendLine(line);
 		return sb.ToString();
+	}
+
+	// What the program wrote to its error stream (logs and exceptions) so far.
+	public string Errors {
+		get { lock (errors) return errors.ToString(); }
 	}
 
 	// Does the command and waits for the program to end.

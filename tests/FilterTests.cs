@@ -59,6 +59,16 @@ public class FilterTests {
 		}
 	}
 
+	// DRIVING_TRAINING sums its own unit's results: last week's 科目四 is another unit's.
+	[Fact]
+	public void summaryOfTheUnit() {
+		using (App app = new App("DRIVING_TRAINING")) {
+			string screen = app.Do("tap login/buttonLogin", "tap menu/buttonL4");
+			Assert.Contains(subjects + "\"科目二\"", screen);
+			Assert.DoesNotContain("科目四", screen);
+		}
+	}
+
 	// Results of today, of 7 days ago and of a month ago fall in the spans that always hold them; the
 	// chosen span is kept for the next visit.
 	[Fact]
@@ -79,7 +89,7 @@ public class FilterTests {
 			screen = pick("6");
 			Assert.Contains(subjects + "\"科目一\"", screen);
 			screen = pick("5");
-			Assert.Contains(R4 + "/upL1/panel_scorlllv1/contentlv1/up/t1/num \"4\"", screen);
+			Assert.Contains(R4 + "/upL1/panel_scorlllv1/contentlv1/up/t1/num \"5\"", screen);
 			screen = app.Do("key Escape", "tap menu/buttonL4");
 			Assert.Contains(R4 + "/top/buttonFilter/t \"近90天\"", screen);
 		}

@@ -17,7 +17,11 @@ public class LoginTests {
 			Assert.Contains("audio\n", screen);
 			Assert.Contains("login/nameBG/name \"" + user + "\"", screen);
 			Assert.Contains("login/buttonLogin", screen);
-			Assert.Equal(scene != "loginZX", screen.Contains("title\n"));
+			// Logged in: the banner's pages and the message badge, but for the 总校模式 (no banner, no
+			// branch yet).
+			bool zx = apkType == "ZONG_XIAO_XIAO_ZHANG";
+			Assert.Equal(!zx, screen.Contains("title/dot(Clone)") && screen.Contains("menu/infoTitle/num"));
+			Assert.DoesNotContain("exception", app.Errors);
 		}
 	}
 

@@ -65,6 +65,18 @@ public class MenuTests {
 		}
 	}
 
+	// With no pages from the service, the local page is the default one: KE_LONG links it to its web page.
+	[Theory]
+	[InlineData("KE_LONG", true)]
+	[InlineData("FEN_XIAO_XIAO_ZHANG", false)]
+	public void theDefaultPageLinksOnlyInKeLong(string apkType, bool links) {
+		using (App app = new App(apkType, "students")) {
+			string screen = app.Do("tap login/buttonLogin", "tap title/1");
+			Assert.Equal(links, screen.Contains("PanelHtml(Clone) <https://banners.example/res/banner/banner1/>"));
+			Assert.DoesNotContain("exception", app.Errors);
+		}
+	}
+
 	[Fact]
 	public void webPageOpensBelowTheTopBarAndBackClosesIt() {
 		using (App app = new App()) {

@@ -49,6 +49,16 @@ public class SearchTests {
 		}
 	}
 
+	// XUN_LUO searches its own unit's cars only.
+	[Fact]
+	public void xunLuoSearchesItsUnitsCars() {
+		using (App app = new App("XUN_LUO")) {
+			string screen = app.Do("tap login/buttonLogin", "tap menu/buttonL3");
+			Assert.Contains(cars + "京A1234学", screen);
+			Assert.DoesNotContain("京B5678学", screen);
+		}
+	}
+
 	// Nothing typed is not searched; letters, digits and Chinese, 10 at most, are; no match finds nobody.
 	[Fact]
 	public void coachSearchTextIsFilteredAndEmptyRefused() {

@@ -98,11 +98,13 @@ public static class Service {
 		return rows(found, host, none(data, method));
 	}
 
-	// The exam results from begin to end ("daysAgo" and "monthsAgo" place each one before today):
-	// three totals, then "subject:all:passed:rate%" for each subject; "0" when there is none.
+	// The exam results from begin to end ("daysAgo" and "monthsAgo" place each one before today), of
+	// the unit (GKDW) when sGKDW asks for one: three totals, then "subject:all:passed:rate%" for each
+	// subject; "0" when there is none.
 	static string summary(JsonObject data, Dictionary<string, string> query) {
 		DateTime begin = DateTime.Parse(query.GetValueOrDefault("begin")), end = DateTime.Parse(query.GetValueOrDefault("end"));
-		var results = table(data, "examResults").OfType<JsonObject>().Where(r => matches(r, query)).Where(r => {
+		var results = table(data, "examResults").OfType<JsonObject>().Where(r => matches(r, query)
+			&& (!query.ContainsKey("sGKDW") || r["GKDW"].ToString() == query["sGKDW"])).Where(r => {
 			DateTime day = DateTime.Today.AddMonths(-(int)r["monthsAgo"]).AddDays(-(int)r["daysAgo"]);
 			return day >= begin && day <= end;
 		}).ToList();
