@@ -58,6 +58,26 @@ public static class Player {
 		return go;
 	}
 
+	// A touch goes to the nearest collider under the finger: the item is covered when another active,
+	// enabled BoxCollider holding its point lies nearer the camera (a smaller world z).
+	static bool covered(tk2dUIItem item) {
+		Vector3 p = item.transform.position;
+		foreach (GameObject root in Engine.roots.ToArray())
+			foreach (BoxCollider box in root.GetComponentsInChildren<BoxCollider>()) {
+				if (box.destroyed || !box.enabled || !box.gameObject.activeInHierarchy || box.gameObject == item.gameObject) continue;
+				Vector3 c = box.transform.TransformPoint(box.center), size = Vector3.Scale(box.size, box.transform.lossyScale);
+				if (c.z < p.z && Math.Abs(p.x - c.x) <= Math.Abs(size.x) / 2 && Math.Abs(p.y - c.y) <= Math.Abs(size.y) / 2) {
+					Console.WriteLine("covered by " + path(box.transform));
+					return true;
+				}
+			}
+		return false;
+	}
+
+	static string path(Transform t) {
+		return t.parent == null ? t.name : path(t.parent) + "/" + t.name;
+	}
+
 	static void command(string line) {
 		string[] words = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return;
@@ -68,6 +88,7 @@ public static class Player {
 				return;
 			case "tap": {
 				tk2dUIItem item = find(rest).GetComponent<tk2dUIItem>();
+				if (covered(item)) return;
 				if (item.touchDown()) {
 					Engine.runFrame(frameTime);
 					item.touchUp(true);
@@ -76,6 +97,7 @@ public static class Player {
 			}
 			case "swipe": {
 				tk2dUIItem item = find(words[1]).GetComponent<tk2dUIItem>();
+				if (covered(item)) return;
 				float dx = float.Parse(words[2]);
 				Input.mousePosition = Camera.main.WorldToScreenPoint(item.transform.position);
 				if (item.touchDown()) {
@@ -99,6 +121,11 @@ public static class Player {
 				break;
 			case "send": {
 				GameObject go = find(words[1]);
+				// The phone talks to the msg and android objects only.
+				if (go.tag != "msg" && go.tag != "android") {
+					Console.WriteLine("the phone sends nothing to " + words[1]);
+					return;
+				}
 				string arg = words.Length > 3 ? words[3] : null;
 				if (arg == null) go.SendMessage(words[2]);
 				else go.SendMessage(words[2], arg);

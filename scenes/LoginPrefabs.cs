@@ -5,6 +5,7 @@ using UnityEngine;
 public static partial class Scenes {
 	static GameObject panelUpdateMini() {
 		GameObject root = prefab("PanelUpdateMini");
+		root.transform.localPosition = new Vector3(0, 0, -2);
 		PanelUpdateMini panel = root.AddComponent<PanelUpdateMini>();
 		root.AddComponent<tk2dUIScrollableArea>();
 		panel.info = text(root, "info", "", -1.85f, 1);
@@ -21,6 +22,7 @@ public static partial class Scenes {
 
 	static GameObject panelOutdate() {
 		GameObject root = prefab("PanelOutdate");
+		root.transform.localPosition = new Vector3(0, 0, -2);
 		PanelOutdate panel = root.AddComponent<PanelOutdate>();
 		panel.text = text(root, "text").gameObject;
 		button(root, "buttonSure", root, "onButtonSure", "确 定", 0, -1);

@@ -15,7 +15,7 @@ public static partial class Scenes {
 		if (zxMode) msg.AddComponent<MsgZX>();
 		else msg.AddComponent<Msg>();
 
-		GameObject root = make("login");
+		GameObject root = screen("login", 0);
 		Login login = root.AddComponent<Login>();
 		login.panel_menu = menu;
 		login.panel_title = title;
@@ -37,7 +37,7 @@ public static partial class Scenes {
 		login.buttonRetry = button(root, "buttonRetry", root, "onButtonRetry", "重 试", 0, -2);
 		button(root, "buttonDebug", root, "onDebugPress", null, 0, 4);
 
-		GameObject register = make("register", null, 6.4f, 0);
+		GameObject register = screen("register", 6.4f);
 		login.panel_register = register;
 		make("up", register, 0, 4.8f);
 		login.idBG = button(register, "idBG", root, "onInputTouchID", null, 0, 1);
@@ -47,6 +47,15 @@ public static partial class Scenes {
 		login.buttonConfirmRegister = button(register, "buttonConfirm", root, "onConfirmRegister", "确认注册", 0, -1.5f);
 		login.progressRegister = spinner(register, "progressRegister");
 		button(register, "buttonBack", root, "onButtonBack", "返 回", -2.8f, 4.3f);
+	}
+
+	// The login and register panels lie in front of the menu and the banner, and take every touch
+	// that falls on them.
+	static GameObject screen(string name, float x) {
+		GameObject go = make(name);
+		go.transform.localPosition = new Vector3(x, 0, -1);
+		go.AddComponent<BoxCollider>().size = new Vector3(6.4f, 9.6f, 0);
+		return go;
 	}
 
 	// The menu: eight buttons (left column 0, 1, 3, 7), the message badge, the branch count.
@@ -101,7 +110,10 @@ public static partial class Scenes {
 		title.head2 = button(root, "head2", root, "", null, 2.4f, 0);
 		title.head2.GetComponent<tk2dUIItem>().SendMessageOnDownMethodName = "onDownBanner";
 		title.head2.GetComponent<tk2dUIItem>().SendMessageOnUpMethodName = "onUpTitle";
+		// The mask lies over the whole screen, in front of the enlarged page: any touch shrinks it.
 		title.mask = button(null, "mask", root, "onButtonOff");
+		title.mask.transform.localPosition = new Vector3(0, 0, -3);
+		title.mask.GetComponent<BoxCollider>().size = new Vector3(6.4f, 9.6f, 0);
 		title.mask.AddComponent<tk2dButton>();
 		title.mask.SetActive(false);
 		title.arrayDot = new GameObject[0];

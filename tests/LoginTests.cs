@@ -61,6 +61,11 @@ public class LoginTests {
 			string screen = app.Do();
 			Assert.Contains("login/infoBG/info \"应用已过期，请联系续费\"", screen);
 			Assert.DoesNotContain("login/button", screen.Replace("login/buttonDebug", ""));
+			// What lies under the login panel can't be touched, and the phone calls the login panel never.
+			screen = app.Do("tap menu/buttonR4", "send login onButtonLogin");
+			Assert.Contains("covered by login", screen);
+			Assert.DoesNotContain("PanelVoice", screen);
+			Assert.Contains("key login", screen);
 		}
 		using (App app = new App(data: "outdated")) {
 			string screen = app.Do();
