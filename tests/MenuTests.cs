@@ -1,3 +1,8 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Jobs 6-10: messages, branch choice, menu, title banner, web page.
@@ -9,6 +14,9 @@ public class MenuTests {
 			Assert.Contains("menu/infoTitle/num \"2\"", screen);
 			screen = app.Do("send msg UMengPushCallBack x");
 			Assert.Contains("menu/infoTitle/num \"2\"", screen);
+			// Kept newest first, under the device's MAC.
+			string kept = JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(Path.Combine(app.dataFolder, "PlayerPrefs.json")))["00000000-0000-0000-0000-000000000000"];
+			Assert.Equal("103,102,101", string.Join(",", Regex.Matches(kept, "\"MsgID\":\"(\\d+)\"").Select(m => m.Groups[1].Value)));
 			screen = app.Do("send msg sendInfoToServer 102,103,");
 			Assert.DoesNotContain("menu/infoTitle", screen);
 		}

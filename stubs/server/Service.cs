@@ -64,7 +64,7 @@ public static class Service {
 			case "GetMsgInfoForMaster_RoleID":
 				return rows(messages(data, query).Where(r => r["ReadTag"].ToString() != "1"), host, "0");
 			case "ReloadGetMsgInfoForMaster_RoleID":
-				return rows(messages(data, query).Take(30), host, "0");
+				return rows(messages(data, query).TakeLast(30), host, "0");
 			case "UpdateReadTagForMaster": {
 				string[] ids = query.GetValueOrDefault("IDLIST", "").Split(',', '|');
 				foreach (JsonObject r in table(data, "messages").OfType<JsonObject>())
@@ -118,9 +118,10 @@ public static class Service {
 			+ string.Concat(results.GroupBy(r => r["KEMU"].ToString()).Select(g => ";" + g.Key + ":" + string.Join(":", counts(g))));
 	}
 
-	// The operator's messages of that school, newest first.
+	// The operator's messages of that school, oldest first: the app puts each answer, reversed, in
+	// front of the list it keeps, newest first.
 	static IEnumerable<JsonObject> messages(JsonObject data, Dictionary<string, string> query) {
-		return table(data, "messages").OfType<JsonObject>().Where(r => matches(r, query)).OrderByDescending(r => r["SendTime"].ToString());
+		return table(data, "messages").OfType<JsonObject>().Where(r => matches(r, query)).OrderBy(r => r["SendTime"].ToString());
 	}
 
 	// What a method answers when nothing is found ("1" unless data.json's "none" says otherwise).
