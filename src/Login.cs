@@ -175,6 +175,10 @@ public class Login : MonoBehaviour {
 		bool rs = UnityControl.GetPermissions("imei","请在\"设置\">\"应用\">\"权限\"中开启获取手机信息权限");
 		if(rs){
 			GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendGetPhoneCode(gameObject.name,"getPhoneCode");
+		}else if(lvNum == 2){
+			//注册
+			progressRegister.SetActive(false);
+			buttonConfirmRegister.SetActive(true);
 		}else{
 		    progress.SetActive(false);
 		    buttonRetry.SetActive(true);
@@ -773,10 +777,16 @@ public class Login : MonoBehaviour {
 		string phoneID = array[0];
 		string deviceToken = array[1];
 		if(phoneID.Equals("null")){
-			nameText.text = string.Empty;
-			infoText.text = "请点击重试";
-			progress.SetActive(false);
-			buttonRetry.SetActive(true);
+			if(lvNum == 2){
+				//注册
+				progressRegister.SetActive(false);
+				buttonConfirmRegister.SetActive(true);
+			}else{
+				nameText.text = string.Empty;
+				infoText.text = "请点击重试";
+				progress.SetActive(false);
+				buttonRetry.SetActive(true);
+			}
 			GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("请在\"设置\">\"应用\">\"权限\"中开启获取手机信息权限",ToastGravity.ToastGravityBottom);
 		}else{
 			if(lvNum == 1){

@@ -209,8 +209,8 @@ public class Msg : MsgBase {
 				StaticValue.dicInfoIDUnCheck.Add( oneData["MsgID"].ToString() );
 				
 				dataOriginalStr="{\"MsgID\":\""+oneData["MsgID"].ToString() + RoleItemJXID
-					+"\",\"FromPersonName\":\""+ oneData["FromPersonName"].ToString()
-					+"\",\"MsgInfo\":\""+ oneData["MsgInfo"].ToString()
+					+"\",\"FromPersonName\":\""+ MyTool.getDataEncode( oneData["FromPersonName"].ToString() )
+					+"\",\"MsgInfo\":\""+ MyTool.getDataEncode( oneData["MsgInfo"].ToString() )
 					+"\",\"SendTime\":\""+oneData["SendTime"].ToString() 
 					+"\",\"DBName\":\""+RoleItemDBName + "\"}" ;
 				resultDBStr[UnReadNum-1] = dataOriginalStr;
@@ -264,8 +264,8 @@ public class Msg : MsgBase {
 				}
 
 				dataOriginalStr="{\"MsgID\":\""+oneData["MsgID"].ToString() + RoleItemJXID
-					+"\",\"FromPersonName\":\""+ oneData["FromPersonName"].ToString()
-					+"\",\"MsgInfo\":\""+ oneData["MsgInfo"].ToString()
+					+"\",\"FromPersonName\":\""+ MyTool.getDataEncode( oneData["FromPersonName"].ToString() )
+					+"\",\"MsgInfo\":\""+ MyTool.getDataEncode( oneData["MsgInfo"].ToString() )
 					+"\",\"SendTime\":\""+oneData["SendTime"].ToString() 
 					+"\",\"DBName\":\""+RoleItemDBName + "\"}" ;
 				resultDBStr[UnReadNum+ReadNum-1] = dataOriginalStr;

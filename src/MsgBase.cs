@@ -86,7 +86,8 @@ public class MsgBase : MonoBehaviour {
 				}
 				
 				string RoleItemMAC = Role.GetInstance.Info[Role.MAC];
-				PlayerPrefs.SetString(RoleItemMAC,newData2);
+				//全部删除后存"null"，与未存时相同
+				PlayerPrefs.SetString(RoleItemMAC,newData2.Equals(string.Empty) ? "null" : newData2);
 			}
 
 
@@ -230,7 +231,7 @@ public class MsgBase : MonoBehaviour {
 		
 		if (www.error != null)
 		{
-			onError(www.error);
+			Debug.Log(www.error);
 			sendReadCallBack("Read_error");
 		}
 		else

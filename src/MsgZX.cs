@@ -138,8 +138,8 @@ public class MsgZX : MsgBase
 			// The stored MsgID has the JXID appended, while the unread set keeps the bare server
 			// ID.
 			strMsg = "{\"MsgID\":\"" + item["MsgID"].ToString() + dalviVikID + "\",\"FromPersonName\":\"" 
-				+ item["FromPersonName"].ToString() + "\",\"MsgInfo\":\"" 
-					+ item["MsgInfo"].ToString() + "\",\"SendTime\":\"" 
+				+ MyTool.getDataEncode(item["FromPersonName"].ToString()) + "\",\"MsgInfo\":\"" 
+					+ MyTool.getDataEncode(item["MsgInfo"].ToString()) + "\",\"SendTime\":\"" 
 						+ item["SendTime"].ToString() +"\",\"DBName\":\""+ dbName +"\"}";
 
 
@@ -194,8 +194,8 @@ public class MsgZX : MsgBase
 			}
 			
 			strMsg = "{\"MsgID\":\"" + item["MsgID"].ToString() +dalviVikID+ "\",\"FromPersonName\":\"" 
-				+ item["FromPersonName"].ToString() + "\",\"MsgInfo\":\"" 
-					+ item["MsgInfo"].ToString() + "\",\"SendTime\":\"" 
+				+ MyTool.getDataEncode(item["FromPersonName"].ToString()) + "\",\"MsgInfo\":\"" 
+					+ MyTool.getDataEncode(item["MsgInfo"].ToString()) + "\",\"SendTime\":\"" 
 						+ item["SendTime"].ToString() +"\",\"DBName\":\""+ dbName +"\"}";
 			
 			

@@ -416,15 +416,13 @@ public class PanelButtonL1 : MonoBehaviour {
 			//xml转化为json
 			string json = MyTool.getJsonStringFromXml(www.text);
 
-			// The "error" result shows a toast, but it still goes on to the "1" check below and so
-			// can reach analysisJson.
 			if(json.Equals("error")){
 				progress.SetActive(false);
 				GameObject.FindGameObjectWithTag ("android").GetComponent<AndroidUnityInteraction> ().sendToast("连接错误",ToastGravity.ToastGravityBottom);
 			}
 
 			//如果json是1
-			if (json.StartsWith("1")) {
+			else if (json.StartsWith("1")) {
 				progress.SetActive(false);
 				GameObject.FindGameObjectWithTag ("android").GetComponent<AndroidUnityInteraction> ().sendToast("无信息",ToastGravity.ToastGravityBottom);
 			}else{
@@ -910,11 +908,11 @@ public class PanelButtonL1 : MonoBehaviour {
 			}
 
 			//转转移编号的事件
-			soucre.GetComponent<MeshRenderer>().enabled=true;
 			// Only one level 1 tile stays highlighted. The previous one is turned off.
 			if (numGO!=null) {
 				numGO.GetComponent<MeshRenderer>().enabled=false;
 			}
+			soucre.GetComponent<MeshRenderer>().enabled=true;
 			
 			//设置按钮
 			buttonStatistics.SetActive(false);

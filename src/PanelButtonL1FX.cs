@@ -399,6 +399,7 @@ public class PanelButtonL1FX : MonoBehaviour {
             for (int i = 0; i <= tileListlv1.Count - 1; i++)
             {
                 tileListlv1[i].GetComponent<tk2dUIItem>().OnClickUIItem -= new System.Action<tk2dUIItem>(onButtonInfo);
+                tileListlv1[i].GetComponent<tk2dUIItem>().OnDownUIItem -= new System.Action<tk2dUIItem>(onButtonItemDown);
                 Destroy(tileListlv1[i]);
             }
 
@@ -425,6 +426,7 @@ public class PanelButtonL1FX : MonoBehaviour {
             for (int i = 0; i <= tileListlv2.Count - 1; i++)
             {
                 tileListlv2[i].GetComponent<tk2dUIItem>().OnClickUIItem -= new System.Action<tk2dUIItem>(onButtonInfo);
+                tileListlv2[i].GetComponent<tk2dUIItem>().OnDownUIItem -= new System.Action<tk2dUIItem>(onButtonItemDown);
                 Destroy(tileListlv2[i]);
             }
 
@@ -516,6 +518,7 @@ public class PanelButtonL1FX : MonoBehaviour {
                 tile.transform.localScale = new Vector3(1f, 1f, 1f);
 
                 tile.GetComponent<tk2dUIItem>().OnClickUIItem += new System.Action<tk2dUIItem>(onButtonInfo);
+                tile.GetComponent<tk2dUIItem>().OnDownUIItem += new System.Action<tk2dUIItem>(onButtonItemDown);
 
                 string eleName = "name";
                 string content = cell[0];
@@ -586,6 +589,7 @@ public class PanelButtonL1FX : MonoBehaviour {
                 tile.transform.localScale = new Vector3(1f, 1f, 1f);
 
                 tile.GetComponent<tk2dUIItem>().OnClickUIItem += new System.Action<tk2dUIItem>(onButtonInfo);
+                tile.GetComponent<tk2dUIItem>().OnDownUIItem += new System.Action<tk2dUIItem>(onButtonItemDown);
 
                 IDictionary<string, IJsonNode> dict = list[i - 1].asDict();
 
@@ -985,11 +989,11 @@ public class PanelButtonL1FX : MonoBehaviour {
 
             // Only one tile per page stays highlighted. The previous one is turned off and the
             // clicked one is stored.
-            soucre.GetComponent<MeshRenderer>().enabled = true;
             if (numGO != null)
             {
                 numGO.GetComponent<MeshRenderer>().enabled = false;
             }
+            soucre.GetComponent<MeshRenderer>().enabled = true;
             buttonStatistics.SetActive(false);
             buttonReflesh.SetActive(true);
             numGO = soucre.gameObject;
@@ -1019,11 +1023,11 @@ public class PanelButtonL1FX : MonoBehaviour {
             }
             LockScreen.getInstance().lockAll();
 
-            soucre.GetComponent<MeshRenderer>().enabled = true;
             if (numGO2 != null)
             {
                 numGO2.GetComponent<MeshRenderer>().enabled = false;
             }
+            soucre.GetComponent<MeshRenderer>().enabled = true;
             numGO2 = soucre.gameObject;
 
             this.lv3Code = lv3Code;

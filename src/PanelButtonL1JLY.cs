@@ -632,12 +632,12 @@ public class PanelButtonL1JLY : MonoBehaviour {
 			return;
 		}
 		if(progress.activeSelf) return;
-		soucre.GetComponent<MeshRenderer>().enabled = true;
-		// Only one stage tile stays highlighted: the new one is lit and the previously selected
-		// one is turned off.
+		// Only one stage tile stays highlighted: the previously selected one is turned off and
+		// the new one is lit.
 		if(numGO != null) {
 			numGO.GetComponent<MeshRenderer>().enabled = false;
 		}
+		soucre.GetComponent<MeshRenderer>().enabled = true;
 		buttonStatistics.SetActive(false);
 		buttonReflesh.SetActive(true);
 		numGO = soucre.gameObject;

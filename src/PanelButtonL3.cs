@@ -337,7 +337,7 @@ public class PanelButtonL3 : MonoBehaviour
                 GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("连接错误", ToastGravity.ToastGravityBottom);
             }
             // The service marks "no records" with a reply beginning with "1".
-            if (json.StartsWith("1"))
+            else if (json.StartsWith("1"))
             {
                 progress.SetActive(false);
                 GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("无信息", ToastGravity.ToastGravityBottom);
@@ -369,7 +369,7 @@ public class PanelButtonL3 : MonoBehaviour
                 progress.SetActive(false);
                 GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("连接错误", ToastGravity.ToastGravityBottom);
             }
-            if (json.StartsWith("1"))
+            else if (json.StartsWith("1"))
             {
                 progress.SetActive(false);
                 GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("无信息", ToastGravity.ToastGravityBottom);
@@ -737,13 +737,13 @@ public class PanelButtonL3 : MonoBehaviour
         {
             return;
         }
-        // The chosen car's tile is highlighted by enabling its renderer, and the previous
-        // highlight is turned off.
-        soucre.GetComponent<MeshRenderer>().enabled = true;
+        // The previous highlight is turned off, and the chosen car's tile is highlighted by
+        // enabling its renderer.
         if (carGO != null)
         {
             carGO.GetComponent<MeshRenderer>().enabled = false;
         }
+        soucre.GetComponent<MeshRenderer>().enabled = true;
         carGO = soucre.gameObject;
 
         buttonSearch.SetActive(false);

@@ -244,7 +244,7 @@ public class PanelButtonL4 : MonoBehaviour
 			}
 			// A reply starting with "1" means there are no records. Anything else is parsed as a
 			// list.
-			if (json.StartsWith ("1")) {
+			else if (json.StartsWith ("1")) {
 				progress.SetActive (false);
 				GameObject.FindGameObjectWithTag ("android").GetComponent<AndroidUnityInteraction> ().sendToast ("无预考信息", ToastGravity.ToastGravityBottom);
 			} else {
@@ -271,7 +271,7 @@ public class PanelButtonL4 : MonoBehaviour
 				progress.SetActive (false);
 				GameObject.FindGameObjectWithTag ("android").GetComponent<AndroidUnityInteraction> ().sendToast ("连接错误", ToastGravity.ToastGravityBottom);
 			}
-			if (json.StartsWith ("1")) {
+			else if (json.StartsWith ("1")) {
 				progress.SetActive (false);
 				GameObject.FindGameObjectWithTag ("android").GetComponent<AndroidUnityInteraction> ().sendToast ("无预考信息", ToastGravity.ToastGravityBottom);
 			} else {

@@ -491,7 +491,7 @@ public class PanelButtonR3 : MonoBehaviour {
 			}
 			// The service reply is an XML-wrapped string. A leading "1" is treated as "no matching
 			// records", and anything else as a JSON array.
-			if(json.StartsWith("1")){
+			else if(json.StartsWith("1")){
 				progress.SetActive(false);
 				GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("无符合条件的中签信息", ToastGravity.ToastGravityBottom);
 			}else{
@@ -512,7 +512,7 @@ public class PanelButtonR3 : MonoBehaviour {
 				progress.SetActive(false);
 				GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("连接错误", ToastGravity.ToastGravityBottom);
 			}
-			if(json.StartsWith("1")){
+			else if(json.StartsWith("1")){
 				progress.SetActive(false);
 				GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendToast("无符合条件", ToastGravity.ToastGravityBottom);
 			}else{

@@ -434,9 +434,12 @@ public class PanelButtonR4 : MonoBehaviour
 			
 			Transform tt= tile.transform.FindChild(eleName);
 			// Summary numbers of 6 or more characters are scaled down in proportion to 5/length so
-			// they stay the same width. The new y scale also comes from the x scale.
+			// they stay the same width; shorter ones keep the full scale. The scale is set from 1
+			// each time, as the same text objects take every fetch.
 			if(content.Length>=6){
-				tt.transform.localScale=new Vector3(tt.transform.localScale.x*5/content.Length,tt.transform.localScale.x*5/content.Length,1);
+				tt.transform.localScale=new Vector3(5f/content.Length,5f/content.Length,1);
+			}else{
+				tt.transform.localScale=new Vector3(1,1,1);
 			}
 		}
 	}

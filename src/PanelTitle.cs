@@ -157,9 +157,9 @@ public class PanelTitle : MonoBehaviour {
 			Debug.Log("getJson : " + www.error);
 		} else {
 			string json = MyTool.getJsonStringFromXml(www.text);
-			// A body starting with "1" or "0" is treated as having no banner data and takes the
-			// same single-page fallback.
-			if (json.StartsWith("1") || json.StartsWith("0")) {
+			// A body starting with "1" or "0", or one that can't be read, is treated as having no
+			// banner data and takes the same single-page fallback.
+			if (json.Equals("error") || json.StartsWith("1") || json.StartsWith("0")) {
 				arraySp = new GameObject[1];
 				arraySp[0] = localHead;
 				list.Add(defaultTitle.id,defaultTitle);
@@ -258,6 +258,10 @@ public class PanelTitle : MonoBehaviour {
 				if (sumWeb == 0) {
 					arraySp = new GameObject[1];
 					arraySp [0] = localHead;
+					// No page shown at all: the local page takes the default entry.
+					if (list.Count == 0) {
+						list.Add(defaultTitle.id,defaultTitle);
+					}
 					isDownloadDone = true;
 				} else {
 					int webSP = 0;
@@ -298,6 +302,14 @@ public class PanelTitle : MonoBehaviour {
 							}
 							isDownloadDone = true;
 						} else {
+							// Only local entries are left, and they share localHead: one page, the
+							// first of them as page 1.
+							maxPage = 1;
+							int first = 1;
+							while (!list.ContainsKey(first)) {
+								first++;
+							}
+							list[1] = list[first];
 							arraySp = new GameObject[1];
 							arraySp [0] = localHead;
 							isDownloadDone = true;

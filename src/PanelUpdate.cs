@@ -72,7 +72,7 @@ public class PanelUpdate : MonoBehaviour {
 			jinduProgress.gameObject.transform.localPosition = new Vector3(jinduProgress.gameObject.transform.localPosition.x * UIadaptation.getOnly(), 0, 0);
 		}else {
 			up.gameObject.transform.position = new Vector3(up.gameObject.transform.position.x, 4.8f * UIadaptation.getOnly(), -2);
-			down.gameObject.transform.position = new Vector3(up.gameObject.transform.position.x, -4.8f * UIadaptation.getOnly(), -2);
+			down.gameObject.transform.position = new Vector3(down.gameObject.transform.position.x, -4.8f * UIadaptation.getOnly(), -2);
 		}
 	}
 	

@@ -98,6 +98,9 @@ public class PanelUpdateMini : MonoBehaviour {
 	void onButtonClose() {
 		//停止下载
 		StopCoroutine("downloadApp");
+		if (wwwDownload != null) {
+			wwwDownload.Dispose();wwwDownload = null;
+		}
 		if (isFromLogin) {
 			panelLogin.SendMessage("closeUpdate");
 		}else {

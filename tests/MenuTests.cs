@@ -107,4 +107,18 @@ public class MenuTests {
 			Assert.Contains("title/1 [localHead]", screen);
 		}
 	}
+
+	// FX: the only image fails and two local pages stay; JLY: every page is hidden. Either way the
+	// local page stands alone.
+	[Theory]
+	[InlineData("FEN_XIAO_XIAO_ZHANG")]
+	[InlineData("JIAO_LIAN_YUAN")]
+	public void withNoImageTheLocalPageStandsAlone(string apkType) {
+		using (App app = new App(apkType, "banner")) {
+			string screen = app.Do("tap login/buttonLogin", "wait 7", "tap title/1");
+			Assert.Contains("title/1 [localHead]", screen);
+			Assert.DoesNotContain("title/dot(Clone)", screen);
+			Assert.DoesNotContain("exception", app.Errors);
+		}
+	}
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -37,6 +39,21 @@ public class RuleTests {
 		StaticValue.dicInfoIDUnCheck.Clear();
 		msg.saveInfoNewNum();
 		Assert.Equal("null", msg.getInfoNewNum());
+	}
+
+	// Deleting every kept message leaves none, so the next one is kept alone.
+	[Fact]
+	public void msgDeletesFromWhatItKeeps() {
+		signIn("school");
+		Msg msg = new GameObject("msg").AddComponent<Msg>();
+		// As after a fetch: the store is idle.
+		typeof(MsgBase).GetField("isRun", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(msg, false);
+		msg.saveInfo(new[] { "{\"MsgID\":\"1\"}", "{\"MsgID\":\"2\"}" }, 2);
+		msg.deleteInfo(new List<string> { "2" });
+		Assert.Equal("{\"MsgID\":\"1\"}", msg.getInfoConfirm());
+		msg.deleteInfo(new List<string> { "1" });
+		msg.saveInfo(new[] { "{\"MsgID\":\"3\"}" }, 1);
+		Assert.Equal("{\"MsgID\":\"3\"}", msg.getInfoConfirm());
 	}
 
 	[Fact]

@@ -28,7 +28,8 @@ public class StudentTests {
 	public void fxGoesThroughTheUnitsOfAStage() {
 		using (App app = new App("FEN_XIAO_XIAO_ZHANG")) {
 			const string fx = "PanelButtonL1FX(Clone)";
-			string screen = app.Do("tap login/buttonLogin", "tap menu/buttonL1", "tap " + fx + "/upL1/panel_scorlllv1/contentlv1/1");
+			// A drag of the list, then a tap on a stage: the tap opens it.
+			string screen = app.Do("tap login/buttonLogin", "tap menu/buttonL1", "scroll " + fx + "/upL1/panel_scorlllv1 0", "tap " + fx + "/upL1/panel_scorlllv1/contentlv1/1");
 			Assert.Contains(fx + "/upL2/panel_scorlllv2/contentlv2/00040030/GKDWNAME \"城西分校\"", screen);
 			screen = app.Do("tap " + fx + "/upL2/panel_scorlllv2/contentlv2/00040020", "tap " + fx + "/upL3/panel_scorlllv3/contentlv3/student(Clone)");
 			Assert.Contains("contentlv4/flow(Clone)/info3 \"待录成绩\"", screen);
@@ -73,6 +74,12 @@ public class StudentTests {
 			Assert.Contains(L1 + "/top/title \"科目一\"", screen);
 			Assert.DoesNotContain("student(Clone)", screen);
 			Assert.DoesNotContain(L1 + "/progress", screen);
+			// An answer that can't be read is told as a connection error, not read as students.
+			screen = app.Do("key Escape", "tap " + L1 + "/upL1/panel_scorlllv1/contentlv1/3");
+			Assert.Contains(L1 + "/top/title \"科目三\"", screen);
+			Assert.DoesNotContain("student(Clone)", screen);
+			Assert.DoesNotContain(L1 + "/progress", screen);
+			Assert.DoesNotContain("exception", app.Errors);
 			screen = app.Do("key Escape", "tap " + L1 + "/top/buttonStatistics");
 			Assert.Contains(L1 + "/top/title \"统计\"", screen);
 			Assert.DoesNotContain("year", screen);
