@@ -53,7 +53,7 @@ public class AndroidUnityInteraction : MonoBehaviour
 
 	void onGetStatusBarHeigh(string h){
 		// The height arrives as text; int.Parse throws if it is not a whole number.
-		UIadaptation.statuBarHeight = int.Parse(h) ;
+		UIadaptation.statusBarHeight = int.Parse(h) ;
 	}
 
 	void setSoftInputMode(){//此方法用于控制输入法的调用

@@ -885,7 +885,7 @@ public class PanelButtonL1 : MonoBehaviour {
 	/// <summary>
 	/// 滚动结束状态
 	/// </summary>
-	void onButtonItemDown(tk2dUIItem soucre){
+	void onButtonItemDown(tk2dUIItem source){
 		// Pressing a tile clears the scroll flag. A scroll between press and release sets it again
 		// via onScroll, so the click handlers then ignore the tap.
 		isScroll = false;
@@ -893,10 +893,10 @@ public class PanelButtonL1 : MonoBehaviour {
 	/// <summary>
 	/// view层级1
 	/// </summary>
-	void onButtonInfo(tk2dUIItem soucre){
+	void onButtonInfo(tk2dUIItem source){
 
 		//code判断
-		string name=soucre.gameObject.name;
+		string name=source.gameObject.name;
 		// A group whose count is "0" has nothing to drill into, so the tap is ignored.
 		if (codeDic[name].Equals("0")) {
 			
@@ -912,15 +912,15 @@ public class PanelButtonL1 : MonoBehaviour {
 			if (numGO!=null) {
 				numGO.GetComponent<MeshRenderer>().enabled=false;
 			}
-			soucre.GetComponent<MeshRenderer>().enabled=true;
+			source.GetComponent<MeshRenderer>().enabled=true;
 			
 			//设置按钮
 			buttonStatistics.SetActive(false);
 			buttonReflesh.SetActive(true);
-			numGO=soucre.gameObject;
+			numGO=source.gameObject;
 
 			//设置抬头信息
-			string temp1=soucre.transform.FindChild("nameState").GetComponent<TextMesh>().text;
+			string temp1=source.transform.FindChild("nameState").GetComponent<TextMesh>().text;
 			title.text=temp1;
 			// Kept so that returning from level 3 or 31 can restore this title.
 			titleName=temp1;
@@ -945,16 +945,16 @@ public class PanelButtonL1 : MonoBehaviour {
 	/// <summary>
 	/// view层级2
 	/// </summary>
-	void onButtonCall(tk2dUIItem soucre){
+	void onButtonCall(tk2dUIItem source){
 
 		//调取拨打电话界面
-		string mobile=soucre.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
+		string mobile=source.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
 		GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendPhoneNum(mobile);
 	}
 	/// <summary>
 	/// view层级2
 	/// </summary>
-	void onButtonTime(tk2dUIItem soucre){
+	void onButtonTime(tk2dUIItem source){
 		//判断并排除滚动事件
 		if (isScroll) {
 			return;
@@ -969,7 +969,7 @@ public class PanelButtonL1 : MonoBehaviour {
 		buttonReflesh.SetActive(false);
 		
 		//设置抬头信息
-		string temp1=soucre.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
+		string temp1=source.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
 		title.text="计时数据 - "+temp1;
 
 		//移动UI运作
@@ -985,7 +985,7 @@ public class PanelButtonL1 : MonoBehaviour {
 	/// <summary>
 	/// view层级2
 	/// </summary>
-	void onButtonPerson(tk2dUIItem soucre){
+	void onButtonPerson(tk2dUIItem source){
 		//判断并排除滚动事件
 		if (isScroll) {
 			return;
@@ -1000,7 +1000,7 @@ public class PanelButtonL1 : MonoBehaviour {
 		buttonReflesh.SetActive(false);
 
 		//获取数据
-		string temp1=soucre.transform.FindChild("XM").GetComponent<TextMesh>().text;
+		string temp1=source.transform.FindChild("XM").GetComponent<TextMesh>().text;
 
 		//设置抬头信息
 		title.text=temp1;
@@ -1009,7 +1009,7 @@ public class PanelButtonL1 : MonoBehaviour {
 		LockScreen.getInstance().lockAll();
 		
 		//请求场景1
-		lv3Code=soucre.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
+		lv3Code=source.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
 		//layer移动UI运作
 		upL3.transform.DOLocalMoveX(0f,0.15f).OnComplete(()=>{
 			LockScreen.getInstance().unlockAll();

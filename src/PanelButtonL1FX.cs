@@ -957,12 +957,12 @@ public class PanelButtonL1FX : MonoBehaviour {
         isScroll = true;
     }
 
-    void onButtonItemDown(tk2dUIItem soucre)
+    void onButtonItemDown(tk2dUIItem source)
     {
         isScroll = false;
     }
 
-    void onButtonInfo(tk2dUIItem soucre)
+    void onButtonInfo(tk2dUIItem source)
     {
         if (isScroll)
         {
@@ -973,7 +973,7 @@ public class PanelButtonL1FX : MonoBehaviour {
         // same name is then set to that row's first field before page 2 loads.
         if (upLvNum == 1)
         {
-            string lv2Code = soucre.gameObject.name;
+            string lv2Code = source.gameObject.name;
 
             // Rows with a head count of "0" cannot be opened.
             if (codeDic[lv2Code].Equals("0"))
@@ -993,13 +993,13 @@ public class PanelButtonL1FX : MonoBehaviour {
             {
                 numGO.GetComponent<MeshRenderer>().enabled = false;
             }
-            soucre.GetComponent<MeshRenderer>().enabled = true;
+            source.GetComponent<MeshRenderer>().enabled = true;
             buttonStatistics.SetActive(false);
             buttonReflesh.SetActive(true);
-            numGO = soucre.gameObject;
+            numGO = source.gameObject;
 
             // titleName is saved so that the back step from pages 4 and 41 can restore this title.
-            this.title.text = this.titleName = soucre.transform.FindChild("nameState").GetComponent<TextMesh>().text;
+            this.title.text = this.titleName = source.transform.FindChild("nameState").GetComponent<TextMesh>().text;
 		
             // Input is locked during the slide. upLvNum changes and loading starts only when the
             // slide ends, so a late tap still acts on the old page.
@@ -1015,7 +1015,7 @@ public class PanelButtonL1FX : MonoBehaviour {
         }
         else if (upLvNum == 2)
         {
-            string lv3Code = soucre.gameObject.name;
+            string lv3Code = source.gameObject.name;
 
             if (progress.activeSelf)
             {
@@ -1027,8 +1027,8 @@ public class PanelButtonL1FX : MonoBehaviour {
             {
                 numGO2.GetComponent<MeshRenderer>().enabled = false;
             }
-            soucre.GetComponent<MeshRenderer>().enabled = true;
-            numGO2 = soucre.gameObject;
+            source.GetComponent<MeshRenderer>().enabled = true;
+            numGO2 = source.gameObject;
 
             this.lv3Code = lv3Code;
             upL3.transform.DOLocalMoveX(0, 0.15f).OnComplete(()=>{
@@ -1040,15 +1040,15 @@ public class PanelButtonL1FX : MonoBehaviour {
         }
     }
 
-    void onButtonCall(tk2dUIItem soucre)
+    void onButtonCall(tk2dUIItem source)
     {
-        string phone = soucre.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
+        string phone = source.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
         Debug.Log(phone);
         GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendPhoneNum(phone);
 
     }
 
-    void onButtonTime(tk2dUIItem soucre)
+    void onButtonTime(tk2dUIItem source)
     {
         if (isScroll)
         {
@@ -1064,7 +1064,7 @@ public class PanelButtonL1FX : MonoBehaviour {
         buttonReflesh.SetActive(false);
 
         // Page 41 only slides in and loads nothing, so the spinner stays off.
-        this.title.text = "计时数据 - " + soucre.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
+        this.title.text = "计时数据 - " + source.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
 		
         LockScreen.getInstance().lockAll();
 
@@ -1075,7 +1075,7 @@ public class PanelButtonL1FX : MonoBehaviour {
         });
     }
 
-    void onButtonPerson(tk2dUIItem soucre)
+    void onButtonPerson(tk2dUIItem source)
     {
         if (isScroll)
         {
@@ -1090,12 +1090,12 @@ public class PanelButtonL1FX : MonoBehaviour {
         buttonStatistics.SetActive(false);
         buttonReflesh.SetActive(false);
 
-        this.title.text = soucre.transform.FindChild("XM").GetComponent<TextMesh>().text;
+        this.title.text = source.transform.FindChild("XM").GetComponent<TextMesh>().text;
 		
         LockScreen.getInstance().lockAll();
 
         // The student ID is read back from the tile's text and used as the page-4 request key.
-        this.lv4Code = soucre.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
+        this.lv4Code = source.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
         upL4.transform.DOLocalMoveX(0, 0.15f).OnComplete(()=>{
             LockScreen.getInstance().unlockAll();
             upLvNum = 4;

@@ -614,8 +614,8 @@ public class PanelButtonL1JLY : MonoBehaviour {
 	/// <summary>
 	/// 按下事件
 	/// </summary>
-	/// <param name="soucre">点击对象</param>
-	private void onButtonItemDown(tk2dUIItem soucre) {
+	/// <param name="source">点击对象</param>
+	private void onButtonItemDown(tk2dUIItem source) {
 		// Each press clears the scroll flag. If a drag occurs before the click, onScroll sets the
 		// flag again and the click handlers ignore that tap.
 		isScroll = false;
@@ -624,9 +624,9 @@ public class PanelButtonL1JLY : MonoBehaviour {
 	/// <summary>
 	/// 点击左边任务列表事件
 	/// </summary>
-	/// <param name="soucre">点击对象</param>
-	private void onButtonInfo(tk2dUIItem soucre) {
-		string numStr = soucre.gameObject.name;
+	/// <param name="source">点击对象</param>
+	private void onButtonInfo(tk2dUIItem source) {
+		string numStr = source.gameObject.name;
 		// Stages with a zero count cannot be opened.
 		if(codeDic[numStr].Equals("0")) {
 			return;
@@ -637,11 +637,11 @@ public class PanelButtonL1JLY : MonoBehaviour {
 		if(numGO != null) {
 			numGO.GetComponent<MeshRenderer>().enabled = false;
 		}
-		soucre.GetComponent<MeshRenderer>().enabled = true;
+		source.GetComponent<MeshRenderer>().enabled = true;
 		buttonStatistics.SetActive(false);
 		buttonReflesh.SetActive(true);
-		numGO = soucre.gameObject;
-		titleName = title.text = soucre.transform.FindChild("nameState").GetComponent<TextMesh>().text;
+		numGO = source.gameObject;
+		titleName = title.text = source.transform.FindChild("nameState").GetComponent<TextMesh>().text;
 		// Input is locked while the panel slides in. upLvNum changes only when the slide
 		// completes, so the refresh that follows parses as level 2.
 		LockScreen.getInstance().lockAll();
@@ -657,17 +657,17 @@ public class PanelButtonL1JLY : MonoBehaviour {
 	/// <summary>
 	/// 点击打电话事件
 	/// </summary>
-	/// <param name="soucre">点击对象</param>
-	private void onButtonCall(tk2dUIItem soucre) {
-		string num = soucre.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
+	/// <param name="source">点击对象</param>
+	private void onButtonCall(tk2dUIItem source) {
+		string num = source.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
 		GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendPhoneNum(num);
 	}
 
 	/// <summary>
 	/// 点击计时事件
 	/// </summary>
-	/// <param name="soucre">点击对象</param>
-	private void onButtonTime(tk2dUIItem soucre) {
+	/// <param name="source">点击对象</param>
+	private void onButtonTime(tk2dUIItem source) {
 		// Taps that end a drag are ignored, as is any tap while a request is loading.
 		if(isScroll) {
 			return;
@@ -675,7 +675,7 @@ public class PanelButtonL1JLY : MonoBehaviour {
 		if(progress.activeSelf) return;
 		buttonStatistics.SetActive(false);
 		buttonReflesh.SetActive(false);
-		title.text = "计时数据 - " + soucre.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
+		title.text = "计时数据 - " + source.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
 		LockScreen.getInstance().lockAll();
 		upL3_p2.transform.DOLocalMoveX(0, 0.15f).OnComplete(delegate() {
 			LockScreen.getInstance().unlockAll();
@@ -687,19 +687,19 @@ public class PanelButtonL1JLY : MonoBehaviour {
 	/// <summary>
 	/// 点击右边任务列表事件
 	/// </summary>
-	/// <param name="soucre">点击对象</param>
-	private void onButtonPerson(tk2dUIItem soucre) {
+	/// <param name="source">点击对象</param>
+	private void onButtonPerson(tk2dUIItem source) {
 		if(isScroll) {
 			return;
 		}
 		if(progress.activeSelf) return;
 		buttonStatistics.SetActive(false);
 		buttonReflesh.SetActive(false);
-		title.text = soucre.transform.FindChild("XM").GetComponent<TextMesh>().text;
+		title.text = source.transform.FindChild("XM").GetComponent<TextMesh>().text;
 		LockScreen.getInstance().lockAll();
 		// The ID-number text shown on the tile becomes the sSFZMHM query for the exam-history
 		// request.
-		lv3Code = soucre.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
+		lv3Code = source.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
 		upL3.transform.DOLocalMoveX(0, 0.15f).OnComplete(delegate() {
 			LockScreen.getInstance().unlockAll();
 			upLvNum = 3;	//上滑

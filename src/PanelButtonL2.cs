@@ -472,18 +472,18 @@ public class PanelButtonL2 : MonoBehaviour {
 	void onScroll(){
 		isScroll = true;
 	}
-	void onButtonInfoDown(tk2dUIItem soucre){
+	void onButtonInfoDown(tk2dUIItem source){
 		isScroll = false;
 	}
 	/// <summary>
 	/// A tap that ended a scroll must not open the detail; isScroll is reset on each press and set
 	/// by onScroll during dragging.
 	/// </summary>
-	void onButtonInfo(tk2dUIItem soucre){
+	void onButtonInfo(tk2dUIItem source){
 		if (isScroll) {
 			return;
 		}
-		string str = soucre.name;
+		string str = source.name;
 		if (progress.activeSelf) {
 			return ;
 		}

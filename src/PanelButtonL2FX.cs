@@ -691,13 +691,13 @@ public class PanelButtonL2FX : MonoBehaviour
     }
 
     //标签按下
-    void onButtonInfoDown(tk2dUIItem soucre)
+    void onButtonInfoDown(tk2dUIItem source)
     {
         isScroll = false;
     }
 
     //标签触发跳转
-    void onButtonInfo(tk2dUIItem soucre)
+    void onButtonInfo(tk2dUIItem source)
     {
         // A press that turned into a scroll does not open the next level. isScroll is cleared on
         // press in onButtonInfoDown and set by onScroll.
@@ -707,7 +707,7 @@ public class PanelButtonL2FX : MonoBehaviour
         }
 
         //获取点击标签的检索代码
-        string sJHID = soucre.name;
+        string sJHID = source.name;
         // Taps are ignored while a request is still loading.
         if (progress.activeSelf)
             return;

@@ -465,13 +465,13 @@ public class PanelButtonL2JLY : MonoBehaviour {
 	/// Each press clears the scroll flag. If a scroll happens before release, the click that
 	/// follows is ignored.
 	/// </summary>
-	private void onButtonInfoDown(tk2dUIItem soucre){
+	private void onButtonInfoDown(tk2dUIItem source){
 		isScroll = false;
 	}
-		private void onButtonInfo(tk2dUIItem soucre){
+		private void onButtonInfo(tk2dUIItem source){
 		if(isScroll) return ;
 
-			string code = soucre.name;
+			string code = source.name;
 			// An active progress spinner means a request is in flight, so taps are ignored until
 			// it finishes.
 			if (progress.activeSelf) return;

@@ -663,15 +663,15 @@ public class PanelButtonL3 : MonoBehaviour
     }
 
     //呼叫学生
-    void onButtonCall(tk2dUIItem soucre)
+    void onButtonCall(tk2dUIItem source)
     {
         // The number is read from the MOBILE text on the same tile as the call button.
-        string phone = soucre.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
+        string phone = source.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text;
         GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendPhoneNum(phone);
     }
 
     //计时详情
-    void onButtonTime(tk2dUIItem soucre)
+    void onButtonTime(tk2dUIItem source)
     {
         if (isScroll)
         {
@@ -682,7 +682,7 @@ public class PanelButtonL3 : MonoBehaviour
             return;
         }
         buttonReflesh.SetActive(false);
-        title.GetComponent<TextMesh>().text = "计时数据 - " + soucre.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
+        title.GetComponent<TextMesh>().text = "计时数据 - " + source.transform.parent.FindChild("XM").GetComponent<TextMesh>().text;
         // Input is locked during the 0.15 s slide and unlocked in OnComplete.
         LockScreen.getInstance().lockAll();
         upL3_p2.transform.DOLocalMoveX(0, 0.15f).OnComplete(() =>
@@ -693,7 +693,7 @@ public class PanelButtonL3 : MonoBehaviour
     }
 
     //学员
-    void onButtonPerson(tk2dUIItem soucre)
+    void onButtonPerson(tk2dUIItem source)
     {
         if (isScroll)
         {
@@ -705,10 +705,10 @@ public class PanelButtonL3 : MonoBehaviour
         }
         buttonReflesh.SetActive(false);
         // The title shows the trainee name taken from the tapped tile.
-        title.GetComponent<TextMesh>().text = soucre.transform.FindChild("XM").GetComponent<TextMesh>().text;
+        title.GetComponent<TextMesh>().text = source.transform.FindChild("XM").GetComponent<TextMesh>().text;
         LockScreen.getInstance().lockAll();
         // The ID number from the tile is the key used by the level-3 request and by its refresh.
-        lv3Code = soucre.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
+        lv3Code = source.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text;
         upL3.transform.DOLocalMoveX(0, 0.15f).OnComplete(() =>
         {
             LockScreen.getInstance().unlockAll();
@@ -720,19 +720,19 @@ public class PanelButtonL3 : MonoBehaviour
 
 
     //单个Item按下
-    void onButtonItemDown(tk2dUIItem soucre)
+    void onButtonItemDown(tk2dUIItem source)
     {
         isScroll = false;
     }
 
     //查看详情
-    void onButtonInfo(tk2dUIItem soucre)
+    void onButtonInfo(tk2dUIItem source)
     {
         if (isScroll)
         {
             return;
         }
-        carNum = soucre.transform.name;
+        carNum = source.transform.name;
         if (progress.activeSelf)
         {
             return;
@@ -743,8 +743,8 @@ public class PanelButtonL3 : MonoBehaviour
         {
             carGO.GetComponent<MeshRenderer>().enabled = false;
         }
-        soucre.GetComponent<MeshRenderer>().enabled = true;
-        carGO = soucre.gameObject;
+        source.GetComponent<MeshRenderer>().enabled = true;
+        carGO = source.gameObject;
 
         buttonSearch.SetActive(false);
         buttonReflesh.SetActive(true);

@@ -447,13 +447,13 @@ public class PanelButtonL4 : MonoBehaviour
 	{
 		isScroll = true;
 	}
-	void onButtonCall (tk2dUIItem soucre)
+	void onButtonCall (tk2dUIItem source)
 	{
-		string mobile = soucre.transform.parent.FindChild ("mobile").GetComponent<TextMesh> ().text;
+		string mobile = source.transform.parent.FindChild ("mobile").GetComponent<TextMesh> ().text;
 		GameObject.FindGameObjectWithTag ("android").GetComponent<AndroidUnityInteraction> ().sendPhoneNum (mobile);
 
 	}
-	void onButtonInfoDown (tk2dUIItem soucre)
+	void onButtonInfoDown (tk2dUIItem source)
 	{
 		isScroll = false;
 	}
@@ -461,19 +461,19 @@ public class PanelButtonL4 : MonoBehaviour
 	/// The tile is ignored when a drag happened since the last press, or while a request is
 	/// running.
 	/// </summary>
-	void onButtonInfo (tk2dUIItem soucre)
+	void onButtonInfo (tk2dUIItem source)
 	{
 		if (isScroll) {
 			return;
 		}
 
-		string elementName = soucre.name;
+		string elementName = source.name;
 
 		if (progress.activeSelf) {
 			return;
 		}
 
-		string titleName = soucre.transform.FindChild ("XM").GetComponent<TextMesh> ().text + " - " + soucre.transform.FindChild ("YKCS").GetComponent<TextMesh> ().text;
+		string titleName = source.transform.FindChild ("XM").GetComponent<TextMesh> ().text + " - " + source.transform.FindChild ("YKCS").GetComponent<TextMesh> ().text;
 		title.GetComponent<TextMesh> ().text = titleName;
 		// Titles of 12 or more characters scale as 0.385 / length. At 11 characters that would
 		// equal the default 0.035, so the size shrinks without a jump: 12 gives about 0.032.
@@ -499,10 +499,10 @@ public class PanelButtonL4 : MonoBehaviour
 		});
 	}
 
-	void onButtonFilterSelect (tk2dUIItem soucre)
+	void onButtonFilterSelect (tk2dUIItem source)
 	{
-		string str = soucre.name;
-		if (soucre.gameObject.transform.parent.name.Equals ("titleKemu")) {
+		string str = source.name;
+		if (source.gameObject.transform.parent.name.Equals ("titleKemu")) {
 			kemu = str;
 		} else {
 			time = str;
@@ -533,18 +533,18 @@ public class PanelButtonL4 : MonoBehaviour
 		arrowTime.transform.localPosition = new Vector3 (2.27f, -tileHeightlv2 / 2, 0);
 
 	}
-	void onButtonFilterArrow (tk2dUIItem soucre)
+	void onButtonFilterArrow (tk2dUIItem source)
 	{
-		string str = soucre.name;
-		if (soucre.gameObject.transform.parent.name.Equals ("titleKemu")) {
-			Transform tra = soucre.transform.parent;
+		string str = source.name;
+		if (source.gameObject.transform.parent.name.Equals ("titleKemu")) {
+			Transform tra = source.transform.parent;
 
 			// Flipping Y scale turns the arrow over. Expanding moves options 1 and 4 down one and
 			// two rows and pushes the period block down three rows. Collapsing returns it to one
 			// row below the top.
 			if (isKemuShow) {
 				isKemuShow = false;
-				soucre.transform.localScale = new Vector3 (1, 1, 1);
+				source.transform.localScale = new Vector3 (1, 1, 1);
 
 				tra.Find ("1").transform.DOLocalMoveY (0, 0.1f);
 				tra.Find ("4").transform.DOLocalMoveY (0, 0.1f);
@@ -552,17 +552,17 @@ public class PanelButtonL4 : MonoBehaviour
 
 			} else {
 				isKemuShow = true;
-				soucre.transform.localScale = new Vector3 (1, -1, 1);
+				source.transform.localScale = new Vector3 (1, -1, 1);
 
 				tra.Find ("1").transform.DOLocalMoveY (-tileHeightlv2, 0.1f);
 				tra.Find ("4").transform.DOLocalMoveY (-tileHeightlv2 * 2, 0.1f);
 				contentlv2_filter.transform.Find ("titleTime").transform.DOLocalMoveY (titleDownPosY - tileHeightlv2 * 3, 0.1f);
 			}
 		} else {
-			Transform tra = soucre.transform.parent;
+			Transform tra = source.transform.parent;
 			if (isTimeShow) {
 				isTimeShow = false;
-				soucre.transform.localScale = new Vector3 (1, 1, 1);
+				source.transform.localScale = new Vector3 (1, 1, 1);
 				
 				tra.Find ("1").transform.DOLocalMoveY (0, 0.1f);
 				tra.Find ("2").transform.DOLocalMoveY (0, 0.1f);
@@ -571,7 +571,7 @@ public class PanelButtonL4 : MonoBehaviour
 				
 			} else {
 				isTimeShow = true;
-				soucre.transform.localScale = new Vector3 (1, -1, 1);
+				source.transform.localScale = new Vector3 (1, -1, 1);
 				
 				// Each period option drops to its own row, 0.74 to 2.96 below its header.
 				// Collapsing stacks them back under the header at 0.

@@ -168,11 +168,11 @@ public class PanelButtonL4JLY : MonoBehaviour {
 		});
     }
 	//筛选菜单选择
-	private void onButtonFilterSelect(tk2dUIItem soucre){
-		string name = soucre.name;
+	private void onButtonFilterSelect(tk2dUIItem source){
+		string name = source.name;
 		// The option's parent name tells which menu was clicked, and the option's own name is the
 		// stored filter value.
-		if (soucre.gameObject.transform.parent.name.Equals("titleKemu")) {
+		if (source.gameObject.transform.parent.name.Equals("titleKemu")) {
 			kemu = name;
 		} else {
 			time = name;
@@ -201,12 +201,12 @@ public class PanelButtonL4JLY : MonoBehaviour {
 		arrowTime.transform.localPosition = new Vector3(2.27f, -tileHeightlv2 / 2, 0);
 	}
 	//筛选菜单展开箭头响应
-	private void onButtonFilterArrow(tk2dUIItem soucre) {
-		if (soucre.gameObject.transform.parent.name.Equals("titleKemu")) {
-			Transform kemut = soucre.transform.parent;
+	private void onButtonFilterArrow(tk2dUIItem source) {
+		if (source.gameObject.transform.parent.name.Equals("titleKemu")) {
+			Transform kemut = source.transform.parent;
 			if (isKemuShow) {
 				isKemuShow = false;
-				soucre.transform.localScale = new Vector3(1, 1, 1);
+				source.transform.localScale = new Vector3(1, 1, 1);
 				kemut.Find("1").transform.DOLocalMoveY(0, 0.1f);
 				kemut.Find("4").transform.DOLocalMoveY(0, 0.1f);
 				// When the subject menu opens, it pushes the time menu down by two more tile
@@ -215,23 +215,23 @@ public class PanelButtonL4JLY : MonoBehaviour {
 			} else {
 				isKemuShow = true;
 				// A y scale of -1 flips the arrow button to show that the menu is open.
-				soucre.transform.localScale = new Vector3(1, -1, 1);
+				source.transform.localScale = new Vector3(1, -1, 1);
 				kemut.Find("1").transform.DOLocalMoveY(-tileHeightlv2, 0.1f);
 				kemut.Find("4").transform.DOLocalMoveY(-tileHeightlv2 * 2, 0.1f);
 				contentlv2_filter.transform.Find("titleTime").transform.DOLocalMoveY(titleDownPosY - tileHeightlv2 * 3, 0.1f);
 			}
 		} else {
-			Transform timet = soucre.transform.parent;
+			Transform timet = source.transform.parent;
 			if (isTimeShow) {
 				isTimeShow = false;
-				soucre.transform.localScale = new Vector3(1, 1, 1);
+				source.transform.localScale = new Vector3(1, 1, 1);
 				timet.Find("1").transform.DOLocalMoveY(0, 0.1f);
 				timet.Find("2").transform.DOLocalMoveY(0, 0.1f);
 				timet.Find("3").transform.DOLocalMoveY(0, 0.1f);
 				timet.Find("4").transform.DOLocalMoveY(0, 0.1f);
 			} else {
 				isTimeShow = true;
-				soucre.transform.localScale = new Vector3(1, -1, 1);
+				source.transform.localScale = new Vector3(1, -1, 1);
 				timet.Find("1").transform.DOLocalMoveY(-tileHeightlv2 * 1, 0.1f);
 				timet.Find("2").transform.DOLocalMoveY(-tileHeightlv2 * 2, 0.1f);
 				timet.Find("3").transform.DOLocalMoveY(-tileHeightlv2 * 3, 0.1f);
@@ -504,30 +504,30 @@ public class PanelButtonL4JLY : MonoBehaviour {
     private void onScroll(){
         isScroll = true;
     }
-    private void onButtonCall(tk2dUIItem soucre)
+    private void onButtonCall(tk2dUIItem source)
     {
-        string tempMobile = soucre.transform.parent.FindChild("mobile").GetComponent<TextMesh>().text;
+        string tempMobile = source.transform.parent.FindChild("mobile").GetComponent<TextMesh>().text;
         GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendPhoneNum(tempMobile);
     }
     //响应按下事件（重置滑动标记）
-    private void onButtonInfoDown(tk2dUIItem soucre)
+    private void onButtonInfoDown(tk2dUIItem source)
     {
         isScroll = false;
     }
     //响应点击事件（点击瓦片 - 响应瓦片对应ID）
-    private void onButtonInfo(tk2dUIItem soucre)
+    private void onButtonInfo(tk2dUIItem source)
     {
         if (isScroll){
             return;
         }
-		string code = soucre.name;
+		string code = source.name;
 		// A tap is ignored while a request is running; the isScroll check above also drops taps
 		// that ended a drag.
 		if (progress.activeSelf) {
 			return;
 		}
-		string tStr = soucre.transform.FindChild("XM").GetComponent<TextMesh>().text 
-			+ " - " +soucre.transform.FindChild("YKCS").GetComponent<TextMesh>().text;
+		string tStr = source.transform.FindChild("XM").GetComponent<TextMesh>().text 
+			+ " - " +source.transform.FindChild("YKCS").GetComponent<TextMesh>().text;
 		title.GetComponent<TextMesh>().text = tStr;
 		// Long titles shrink in proportion to their length, so the width stays roughly fixed:
 		// 0.385 / 11 = 0.035, which is the default scale used below 12 characters.

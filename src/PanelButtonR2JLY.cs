@@ -781,18 +781,18 @@ public class PanelButtonR2JLY : MonoBehaviour {
 		
 	}
 	
-	void onButtonCall(tk2dUIItem soucre)
+	void onButtonCall(tk2dUIItem source)
 	{
 		
 		// Reads the number from the MOBILE text in the same row, so the button must stay a direct
 		// child of the tile.
-		string num = soucre.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text; 
+		string num = source.transform.parent.FindChild("MOBILE").GetComponent<TextMesh>().text; 
 		
 		GameObject.FindGameObjectWithTag("android").GetComponent<AndroidUnityInteraction>().sendPhoneNum(num); 
 		
 	}
 	
-	void onButtonTime(tk2dUIItem soucre)
+	void onButtonTime(tk2dUIItem source)
 	{
 		if(isScroll)
 		{
@@ -810,7 +810,7 @@ public class PanelButtonR2JLY : MonoBehaviour {
 			
 			// The button's parent is the tile, while onButtonPerson gets the tile itself. That is
 			// why the two use different paths to reach XM.
-			title.text = "计时数据 - " + soucre.transform.parent.FindChild("XM").GetComponent<TextMesh>().text; 
+			title.text = "计时数据 - " + source.transform.parent.FindChild("XM").GetComponent<TextMesh>().text; 
 			
 			LockScreen.getInstance().lockAll(); 
 			
@@ -828,7 +828,7 @@ public class PanelButtonR2JLY : MonoBehaviour {
 		
 	}
 	
-	void onButtonPerson(tk2dUIItem soucre)
+	void onButtonPerson(tk2dUIItem source)
 	{
 		
 		if(isScroll)
@@ -845,13 +845,13 @@ public class PanelButtonR2JLY : MonoBehaviour {
 			
 			buttonReflesh.SetActive(false); 
 			
-			title.text = soucre.transform.FindChild("XM").GetComponent<TextMesh>().text; 
+			title.text = source.transform.FindChild("XM").GetComponent<TextMesh>().text; 
 			
 			LockScreen.getInstance().lockAll(); 
 			
 			// The id is stored before the slide so that onButtonRefleshlv2 sends it once the slide
 			// completes.
-			lv2Code = soucre.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text; 
+			lv2Code = source.transform.FindChild("SFZMHM").GetComponent<TextMesh>().text; 
 			
 			upL2.transform.DOLocalMoveX( 0 , 0.15f, false).OnComplete(() =>
 			                                                          {
@@ -872,7 +872,7 @@ public class PanelButtonR2JLY : MonoBehaviour {
 		
 	}
 	
-	void onButtonItemDown(tk2dUIItem soucre)
+	void onButtonItemDown(tk2dUIItem source)
 	{
 		isScroll = false; 
 		

@@ -723,7 +723,7 @@ public class PanelButtonR3 : MonoBehaviour {
 		isScroll = true;
 	}
 	//按钮按下
-	private void onButtonInfoDown(tk2dUIItem soucre){
+	private void onButtonInfoDown(tk2dUIItem source){
 		isScroll = false;
 	}
 	//关闭提示
@@ -739,33 +739,33 @@ public class PanelButtonR3 : MonoBehaviour {
 		}
 	}
 	//筛选
-	private void onButtonFilterSelect(tk2dUIItem soucre){
-		string buttonName = soucre.name;
-		string buttonCN = soucre.transform.Find("name").GetComponent<TextMesh>().text;
+	private void onButtonFilterSelect(tk2dUIItem source){
+		string buttonName = source.name;
+		string buttonCN = source.transform.Find("name").GetComponent<TextMesh>().text;
 		int tileNum = 0;
 		bool isLocate = false;
 		for(int i =1;i<= array.Length;i++){
 			// Options are direct children of their filter row, so the parent identifies which
 			// filter was tapped.
-			if(array[i-1].Equals(soucre.gameObject.transform.parent.gameObject)){
+			if(array[i-1].Equals(source.gameObject.transform.parent.gameObject)){
 				tileNum = i;
 				if(array[i-1].name.Equals("shijianduan")){
-					shijianduan = soucre.gameObject.name;
+					shijianduan = source.gameObject.name;
 				}else if(array[i-1].name.Equals("shijiancha")){
-					shijiancha = soucre.gameObject.name;
+					shijiancha = source.gameObject.name;
 				}else if(array[i-1].name.Equals("fensuo")){
 					isLocate = true;
-					fensuo = soucre.gameObject.name;
+					fensuo = source.gameObject.name;
 				}else if(array[i-1].name.Equals("kemu")){
 					isLocate = true;
-					kemu = soucre.gameObject.name;
+					kemu = source.gameObject.name;
 				}else if(array[i-1].name.Equals("kaochang")){
-					kaochang = soucre.gameObject.name;
+					kaochang = source.gameObject.name;
 					kaochangCN = buttonCN;
 				}else if(array[i-1].name.Equals("chexing")){
-					chexing = soucre.gameObject.name;
+					chexing = source.gameObject.name;
 				}else if(array[i-1].name.Equals("paixu")){
-					paixu = soucre.gameObject.name;
+					paixu = source.gameObject.name;
 				}
 				break;
 			}
@@ -777,7 +777,7 @@ public class PanelButtonR3 : MonoBehaviour {
 			array[tileNum-1].transform.FindChild("name").GetComponent<TextMesh>().text = buttonCN;
 		}
 		
-		arrows[tileNum-1].transform.parent = soucre.transform;
+		arrows[tileNum-1].transform.parent = source.transform;
 		arrows[tileNum-1].transform.localPosition =  new Vector3(2.27f,-tileHeightlv2/2,0);
 		
 		// The test sites depend on both the subject and the branch, so changing either one
@@ -792,22 +792,22 @@ public class PanelButtonR3 : MonoBehaviour {
 		onChangeAll();
 	}
 	
-	private void onButtonFilterArrow(tk2dUIItem soucre){
-		string buttonName = soucre.name;
+	private void onButtonFilterArrow(tk2dUIItem source){
+		string buttonName = source.name;
 		bool isXiala = false;
 		bool isAdd = false;
 		int gaodu = 0;
 		for(int i =1;i<= array.Length;i++){
-			if(array[i-1].Equals(soucre.gameObject.transform.parent.gameObject)){
+			if(array[i-1].Equals(source.gameObject.transform.parent.gameObject)){
 				isXiala = true;
 				// Toggles the row. When collapsed, option n drops to -0.74 × n. When expanded, all
 				// options return to 0. The arrow icon is flipped vertically while the row is open.
 				if(array[i-1].transform.FindChild("1").transform.localPosition.y.Equals(0)){
 					isAdd = false;
-					soucre.transform.localScale = new Vector3(1,-1,1);
+					source.transform.localScale = new Vector3(1,-1,1);
 				}else{
 					isAdd = true;
-					soucre.transform.localScale = new Vector3(1,1,1);
+					source.transform.localScale = new Vector3(1,1,1);
 				}
 				int count = 1;
 				while(true){

@@ -448,8 +448,8 @@ public class PanelButtonR4 : MonoBehaviour
 	/// The choice is only shown here. It is saved and fetched when the picker is confirmed through
 	/// onButtonBack.
 	/// </summary>
-	private void onButtonTime(tk2dUIItem soucre){
-		time=soucre.name;
+	private void onButtonTime(tk2dUIItem source){
+		time=source.name;
 		if(time.Equals("1")){timeCN="上周";}
 		else if(time.Equals("2")){timeCN="本周";}
 		else if(time.Equals("3")){timeCN="上月";}
@@ -457,7 +457,7 @@ public class PanelButtonR4 : MonoBehaviour
 		else if(time.Equals("5")){timeCN="近90天";}
 		else if(time.Equals("6")){timeCN="本年度";}
 		
-        arrowTime.transform.parent=soucre.transform;
+        arrowTime.transform.parent=source.transform;
 		arrowTime.transform.localPosition=new Vector3(2.27f,0,0);
 	}
 	

@@ -162,10 +162,10 @@ public class PanelSelectZX : MonoBehaviour {
 	}
 
 
-	void onButton(tk2dUIItem soucre){
+	void onButton(tk2dUIItem source){
 
 
-		soucre.gameObject.GetComponent<tk2dSlicedSprite> ().color = selectColor;
+		source.gameObject.GetComponent<tk2dSlicedSprite> ().color = selectColor;
 		// Highlight the new tile before clearing the old one; picking the same tile again turns it
 		// white.
 		if (dbName.Equals ("none")) {
@@ -176,7 +176,7 @@ public class PanelSelectZX : MonoBehaviour {
 				}
 
 
-		dbName = soucre.transform.name;
+		dbName = source.transform.name;
 		PlayerPrefs.SetString ("fxName", dbName);
 		Role.GetInstance.setDBName (dbName);
 

@@ -6,7 +6,7 @@ using UnityEngine;
 /// shrinks so the layout fits without stretching.
 /// </summary>
 public class UIadaptation {
-	public static int statuBarHeight = 0;
+	public static int statusBarHeight = 0;
     public static int wSave = Screen.width;
     public static int hSave= Screen.height;
 
@@ -56,7 +56,7 @@ public class UIadaptation {
 	}
 	
 	/// <summary>
-	/// Uses the sizes captured at class load and minus statuBarHeight, so later Screen changes from
+	/// Uses the sizes captured at class load and minus statusBarHeight, so later Screen changes from
 	/// an open keyboard do not alter the result.
 	/// </summary>
 	public static Vector2 getXYHaveKeyboard(){
@@ -64,7 +64,7 @@ public class UIadaptation {
 		float h = 960;
 		
 		float _w = h * wSave;
-		float _h = w * (hSave - statuBarHeight);//有底标,去掉statuBarHeight
+		float _h = w * (hSave - statusBarHeight);//有底标,去掉statuBarHeight
 		
 		float x = 1;
 		float y = 1;
@@ -83,7 +83,7 @@ public class UIadaptation {
 		float h = 960;
 		
 		float _w = h * wSave;
-		float _h = w * (hSave - statuBarHeight);//有底标,去掉statuBarHeight
+		float _h = w * (hSave - statusBarHeight);//有底标,去掉statuBarHeight
 		
 		float x;
 		float y;
