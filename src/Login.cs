@@ -79,15 +79,15 @@ public class Login : MonoBehaviour {
 		if (TouchScreenKeyboard.visible){
 			if(inputType == 1){
 				string tempStr = MyTool.getLetterAndNumberByRegex(keyboard.text);
-				if(tempStr.Length >= (25 + 1)){
-					registerID.text = tempStr.Substring(0,(25 + 0));
+				if(tempStr.Length > 25){
+					registerID.text = tempStr.Substring(0,25);
 				}else{
 					registerID.text = tempStr;
 				}
 			}else if(inputType == 2){
 				string tempStr = keyboard.text;
-				if(tempStr.Length >= (14 + 1)){
-					registerXM.text = tempStr.Substring(0,(14 + 0));
+				if(tempStr.Length > 14){
+					registerXM.text = tempStr.Substring(0,14);
 				}else{
 					registerXM.text = tempStr;
 				}
@@ -639,7 +639,7 @@ public class Login : MonoBehaviour {
     
     void onButtonRegister () {
 		LockScreen.getInstance().lockAll();
-		panel_register.transform.DOLocalMoveX(0 * 0.96f,0.15f).OnComplete(() => {
+		panel_register.transform.DOLocalMoveX(0,0.15f).OnComplete(() => {
 			//动画完成-解除锁定
 			LockScreen.getInstance().unlockAll();
 			lvNum = 2;

@@ -931,7 +931,7 @@ public class PanelButtonL1FX : MonoBehaviour {
             // × that width. For example, a width of 1.2 gives 180 by 46.
             float nameL = cellTransform.GetComponent<TextMesh>().renderer.bounds.size.x/UIadaptation.getXY().x;
 
-            tile.transform.FindChild("gkdwnamebg").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(60 + nameL * 100 * 1, 46);
+            tile.transform.FindChild("gkdwnamebg").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(60 + nameL * 100, 46);
         }
         else if (eleName.Equals("name"))
         {

@@ -280,9 +280,9 @@ public class PanelButtonL2JLY : MonoBehaviour {
 				// the bottom is taken as -4.8 and the result is divided by the width factor. In
 				// landscape the bottom is scaled by the height factor.
 				front=this.contentlv1.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-4.8f);
-				front=front/(float)UIadaptation.getXY().x;
+				front=front/UIadaptation.getXY().x;
 			}else{
-				front=this.contentlv1.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*(float)UIadaptation.getXY().y/2.0f);
+				front=this.contentlv1.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*UIadaptation.getXY().y/2.0f);
 			}
 			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=front;
 			// Content length counts the real tiles only. For example, 4 sessions give 4 * 2.7 =
@@ -431,9 +431,9 @@ public class PanelButtonL2JLY : MonoBehaviour {
 					float front=0.0f;
 					if(UIadaptation.getXY ().x<=UIadaptation.getXY ().y) {
 						front=this.contentlv2.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-4.8f);
-						front=front/(float)UIadaptation.getXY().x;
+						front=front/UIadaptation.getXY().x;
 					}else{
-						front=this.contentlv2.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*(float)UIadaptation.getXY().y/2.0f);
+						front=this.contentlv2.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*UIadaptation.getXY().y/2.0f);
 					}
 					panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=front;
 					// Rows plus four headers. For example, 5 rows including blanks give 5 * 0.74 +

@@ -23,7 +23,7 @@ public class UIadaptation {
 		float y = 1;
 		
 		if (_w >= _h) {
-			x = 1*1;
+			x = 1;
 			y = _h / _w;
 		} else {
 			y = 1;
@@ -45,7 +45,7 @@ public class UIadaptation {
 		float y;
 		
 		if (_w >= _h) {
-			x = 1*1;
+			x = 1;
 			y = _h / _w;
 			return y;
 		} else {
@@ -70,7 +70,7 @@ public class UIadaptation {
 		float y = 1;
 		
 		if (_w >= _h) {
-			x = 1*1;
+			x = 1;
 			y = _h / _w;
 		} else {
 			y = 1;
@@ -89,7 +89,7 @@ public class UIadaptation {
 		float y;
 		
 		if (_w >= _h) {
-			x = 1*1;
+			x = 1;
 			y = _h / _w;
 			return y;
 		} else {
