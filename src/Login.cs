@@ -310,7 +310,7 @@ public class Login : MonoBehaviour {
 		}
 	}
 	
-	IEnumerator initGetCoroutine (string code,string deviceToken) {
+	IEnumerator initGetCoroutine (string phoneID,string deviceToken) {
 	    //设置参数
 		string roleID = "3";
 		if(StaticValue.apkType == APK_TYPE.ZONG_XIAO_XIAO_ZHANG)
@@ -331,13 +331,10 @@ public class Login : MonoBehaviour {
 		
 		string url = string.Empty;
 		if(Application.platform == RuntimePlatform.Android){
-			string phoneID = code;
 			url = StaticValue.HttpHead + "MobileWP.asmx/GetUserInforDeviceTokenMetion?sMIME=" + phoneID  + "&sRoleID=" + roleID + "&sDeviceToken=" + deviceToken;
 		}else if(Application.platform == RuntimePlatform.WindowsEditor){
-			string phoneID = code;
 			url = StaticValue.HttpHead + "MobileWP.asmx/GetUserInforDeviceTokenMetion?sMIME=" + phoneID  + "&sRoleID=" + roleID + "&sDeviceToken=" + deviceToken;
 		}else{
-		   string phoneID = code;
 		   url = StaticValue.HttpHead + "MobileWP.asmx/GetUserInforDeviceTokenMetion?sMIME=" + phoneID  + "&sRoleID=" + roleID + "&sDeviceToken=" + deviceToken;
 		}
 		

@@ -80,15 +80,15 @@ public class Msg : MsgBase {
 		if( StaticValue.dicInfoIDUnCheck.Count > 0 )
 		{
 			tempInfoNewNum = string.Empty;
-			for( int tempxi=0;tempxi<= StaticValue.dicInfoIDUnCheck.Count -1 ;tempxi++)
+			for( int i=0;i<= StaticValue.dicInfoIDUnCheck.Count -1 ;i++)
 			{
-				if( tempxi == 0 )
+				if( i == 0 )
 				{
-					tempInfoNewNum += StaticValue.dicInfoIDUnCheck[tempxi];
+					tempInfoNewNum += StaticValue.dicInfoIDUnCheck[i];
 				}
 				else
 				{
-					tempInfoNewNum = tempInfoNewNum + "|" + StaticValue.dicInfoIDUnCheck[tempxi];
+					tempInfoNewNum = tempInfoNewNum + "|" + StaticValue.dicInfoIDUnCheck[i];
 				}
 
 			}
@@ -133,17 +133,17 @@ public class Msg : MsgBase {
 		string sendData = string.Empty;
 		if( tempData.Equals("null") )
 		{
-			for(int nn = num-1 ; nn >= 0 ; nn--)
+			for(int i = num-1 ; i >= 0 ; i--)
 			{
-				if( nn == num-1 )
+				if( i == num-1 )
 				{
 					//首个
-					sendData += strArray[nn];
+					sendData += strArray[i];
 				}
 				else
 				{
 					//非首个
-					sendData += ","+strArray[nn];
+					sendData += ","+strArray[i];
 				}
 			}
 
@@ -154,9 +154,9 @@ public class Msg : MsgBase {
 		{
 			sendData = tempData;
 			string tempNew = string.Empty;
-			for(int nn = num-1 ; nn >= 0 ; nn--)
+			for(int i = num-1 ; i >= 0 ; i--)
 			{
-				tempNew += strArray[nn]+",";
+				tempNew += strArray[i]+",";
 			}
 			
 			sendData = tempNew + sendData;
@@ -296,17 +296,17 @@ public class Msg : MsgBase {
 		string oldTempData = string.Empty;
 		
 
-		for(int nn = 0 ; nn <= num-1 ; nn++)
+		for(int i = 0 ; i <= num-1 ; i++)
 		{
-			if( nn == 0 )
+			if( i == 0 )
 			{
 				//首个
-				oldTempData += strArray[nn];
+				oldTempData += strArray[i];
 			}
 			else
 			{
 				//非首个
-				oldTempData += "," + strArray[nn];
+				oldTempData += "," + strArray[i];
 			}
 		}
 

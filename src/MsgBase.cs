@@ -58,20 +58,20 @@ public class MsgBase : MonoBehaviour {
 				string data3 = "{\"data\":["+oldData+"]}";
 				JsonNode_Object json = MyJson.Parse(data3) as JsonNode_Object;
 				IList<IJsonNode> dataList = json["data"].AsList();
-				for(int iii=0;iii<=dataList.Count-1;iii++)
+				for(int i=0;i<=dataList.Count-1;i++)
 				{
-					IDictionary<string,IJsonNode> oneData = dataList[iii].asDict();
-					bool EE = false;
-					for(int te=0; te<= listDelete.Count-1 ; te++)
+					IDictionary<string,IJsonNode> oneData = dataList[i].asDict();
+					bool isDeleted = false;
+					for(int j=0; j<= listDelete.Count-1 ; j++)
 					{
-						if( oneData["MsgID"].ToString().Equals( listDelete[te] ) )
+						if( oneData["MsgID"].ToString().Equals( listDelete[j] ) )
 						{
-							EE = true;
+							isDeleted = true;
 							break;
 						}
 					}
 
-					if( !EE )
+					if( !isDeleted )
 					{
 						if( newData2.Equals(string.Empty) )
 						{
@@ -398,7 +398,7 @@ public class MsgBase : MonoBehaviour {
 		IList<IJsonNode> dataList = json["data"].AsList();
 		string[] resultStr = new string[dataList.Count];
 		
-		int ii = 0;
+		int count = 0;
 		for( int i=1; i <= dataList.Count; i++)
 		{
 			string dataOriginalStr = string.Empty;
@@ -411,7 +411,7 @@ public class MsgBase : MonoBehaviour {
 			}
 			else
 			{
-				ii++;
+				count++;
 				if( !isRead )
 					StaticValue.dicInfoIDUnCheck.Add( oneData["MsgID"].ToString() );
 				
@@ -421,13 +421,13 @@ public class MsgBase : MonoBehaviour {
 					+"\",\"SendTime\":\""+oneData["SendTime"].ToString() + "\"}";
 				
 				//--------------------【注意】info文本---
-				resultStr[ii-1] = dataOriginalStr;
+				resultStr[count-1] = dataOriginalStr;
 			}
 			oneData = null;
 		}
 		
 		
-		saveInfo(resultStr , ii);
+		saveInfo(resultStr , count);
 		//--------------------【注意】new文本---
 		saveInfoNewNum();
 		

@@ -567,26 +567,26 @@ public class PanelButtonL1 : MonoBehaviour {
 			
 			string[] temp1=temp[temp.Length-3].Split(':');
 
-			allNum=temp1[1].ToString();
-			title.text="进度统计-在学"+temp1[1].ToString();
+			allNum=temp1[1];
+			title.text="进度统计-在学"+temp1[1];
 			
 			contentlv1.transform.localPosition=Vector3.zero;
-			float temp_1=0f;
+			float visibleAreaLength=0f;
 			//适配iPad
 			if (UIadaptation.getXY().x <= UIadaptation.getXY().y) {
 				// The visible length runs from the list top down to the screen bottom. On the
 				// portrait/iPad branch the bottom is -4.8 and the result is divided by the screen
 				// x factor. On the other branch the bottom is -9.6 * y / 2.
-				temp_1=contentlv1.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
-				temp_1=temp_1/UIadaptation.getXY().x;
+				visibleAreaLength=contentlv1.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
+				visibleAreaLength=visibleAreaLength/UIadaptation.getXY().x;
 			}else{
-				temp_1=contentlv1.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
+				visibleAreaLength=contentlv1.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
 			}
 			//设置滚动条显示区域
-			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=temp_1;
+			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=visibleAreaLength;
 			// Content length is rows × tile height. For example, 10 level 1 rows give 11.4.
 			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().ContentLength=tileNumlv1*tileHeightlv1;
-			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=temp_1;
+			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=visibleAreaLength;
 			// Starts at the top without raising scroll events.
 			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0f);
 
@@ -676,18 +676,18 @@ public class PanelButtonL1 : MonoBehaviour {
 			jsonObj=null;
 			
 			contentlv2.transform.localPosition=Vector3.zero;
-			float temp_1=0f;
+			float visibleAreaLength=0f;
 			//适配iPad
 			if (UIadaptation.getXY().x <= UIadaptation.getXY().y) {
-				temp_1=contentlv2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
-				temp_1=temp_1/UIadaptation.getXY().x;
+				visibleAreaLength=contentlv2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
+				visibleAreaLength=visibleAreaLength/UIadaptation.getXY().x;
 			}else{
-				temp_1=contentlv2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
+				visibleAreaLength=contentlv2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
 			}
 			//设置滚动条显示区域
-			panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=temp_1;
+			panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=visibleAreaLength;
 			panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().ContentLength=tileNumlv2*tileHeightlv2;
-			panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=temp_1;
+			panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=visibleAreaLength;
 			panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0f);
 
 			//设置提示
@@ -728,18 +728,18 @@ public class PanelButtonL1 : MonoBehaviour {
 			}
 			
 			contentlv2_p2.transform.localPosition=Vector3.zero;
-			float temp_1=0f;
+			float visibleAreaLength=0f;
 			//适配iPad
 			if (UIadaptation.getXY().x <= UIadaptation.getXY().y) {
-				temp_1=contentlv2_p2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
-				temp_1=temp_1/UIadaptation.getXY().x;
+				visibleAreaLength=contentlv2_p2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
+				visibleAreaLength=visibleAreaLength/UIadaptation.getXY().x;
 			}else{
-				temp_1=contentlv2_p2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
+				visibleAreaLength=contentlv2_p2.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
 			}
 			//设置滚动条显示区域
-			panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=temp_1;
+			panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=visibleAreaLength;
 			panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().ContentLength=tileNumlv2_p2*tileHeightlv2_p2;
-			panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=temp_1;
+			panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=visibleAreaLength;
 			panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0f);
 			
 			
@@ -816,18 +816,18 @@ public class PanelButtonL1 : MonoBehaviour {
 			jsonObj=null;
 			
 			contentlv3.transform.localPosition=Vector3.zero;
-			float temp_1=0f;
+			float visibleAreaLength=0f;
 			//适配iPad
 			if (UIadaptation.getXY().x <= UIadaptation.getXY().y) {
-				temp_1=contentlv3.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
-				temp_1=temp_1/UIadaptation.getXY().x;
+				visibleAreaLength=contentlv3.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-4.8f);
+				visibleAreaLength=visibleAreaLength/UIadaptation.getXY().x;
 			}else{
-				temp_1=contentlv3.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
+				visibleAreaLength=contentlv3.transform.TransformPoint(new Vector3(0,titleDownPosY,0f)).y-(-9.6f*UIadaptation.getXY().y/2);
 			}
 			//设置滚动条显示区域
-			panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=temp_1;
+			panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=visibleAreaLength;
 			panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().ContentLength=tileNumlv3*tileHeightlv3;
-			panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=temp_1;
+			panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=visibleAreaLength;
 			panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0f);
 			
 		}

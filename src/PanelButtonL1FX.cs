@@ -541,30 +541,30 @@ public class PanelButtonL1FX : MonoBehaviour {
             }
 
             string[] arr3 = arr[arr.Length - 3].Split(':');
-            allNum  = arr3[1].ToString();
+            allNum  = arr3[1];
             title.text = "进度统计-在学" + allNum;
 
             // The content is reset to the top before the visible length is measured, because
             // TransformPoint depends on its current position.
             contentlv1.transform.localPosition = Vector3.zero;
 
-            float ff = 0;
+            float visibleAreaLength = 0;
             if (UIadaptation.getXY().x <= UIadaptation.getXY().y)
             {
                 // Visible length runs from the world y of the first row's top down to the screen
                 // bottom, which is -4.8 in portrait. The portrait result is divided by the screen
                 // x factor, and the landscape bottom is -9.6 × y / 2. For example, a top at 3.278
                 // in portrait with x factor 1 gives 8.078.
-                ff = contentlv1.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
-                ff /= UIadaptation.getXY().x;
+                visibleAreaLength = contentlv1.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
+                visibleAreaLength /= UIadaptation.getXY().x;
             }
             else
             {
-                ff = contentlv1.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
+                visibleAreaLength = contentlv1.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
             }
-            panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = ff;
+            panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visibleAreaLength;
             panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().ContentLength = tileNumlv1 * tileHeightlv1;
-            panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = ff;
+            panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = visibleAreaLength;
 
             panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0);
 
@@ -615,20 +615,20 @@ public class PanelButtonL1FX : MonoBehaviour {
 
             contentlv2.transform.localPosition = Vector3.zero;
 
-            float ff = 0;
+            float visibleAreaLength = 0;
             if (UIadaptation.getXY().x <= UIadaptation.getXY().y)
             {
-                ff = contentlv2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
-                ff /= UIadaptation.getXY().x;
+                visibleAreaLength = contentlv2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
+                visibleAreaLength /= UIadaptation.getXY().x;
             }
             else
             {
-                ff = contentlv2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
+                visibleAreaLength = contentlv2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
             }
 
-            panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = ff;
+            panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visibleAreaLength;
             panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().ContentLength = tileNumlv2 * tileHeightlv2;
-            panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = ff;
+            panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = visibleAreaLength;
 
             panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0);
 
@@ -667,20 +667,20 @@ public class PanelButtonL1FX : MonoBehaviour {
 
             contentlv2_p2.transform.localPosition = Vector3.zero;
 
-            float ff = 0;
+            float visibleAreaLength = 0;
             if (UIadaptation.getXY().x <= UIadaptation.getXY().y)
             {
-                ff = contentlv2_p2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
-                ff /= UIadaptation.getXY().x;
+                visibleAreaLength = contentlv2_p2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
+                visibleAreaLength /= UIadaptation.getXY().x;
             }
             else
             {
-                ff = contentlv2_p2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
+                visibleAreaLength = contentlv2_p2.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
             }
 
-            panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = ff;
+            panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visibleAreaLength;
             panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().ContentLength = tileNumlv2_p2 * tileHeightlv2_p2;
-            panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = ff;
+            panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = visibleAreaLength;
 
             panel_scorlllv2_p2.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0);
         }
@@ -763,20 +763,20 @@ public class PanelButtonL1FX : MonoBehaviour {
 
             contentlv3.transform.localPosition = Vector3.zero;
 
-            float ff = 0;
+            float visibleAreaLength = 0;
             if (UIadaptation.getXY().x <= UIadaptation.getXY().y)
             {
-                ff = contentlv3.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
-                ff /= UIadaptation.getXY().x;
+                visibleAreaLength = contentlv3.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
+                visibleAreaLength /= UIadaptation.getXY().x;
             }
             else
             {
-                ff = contentlv3.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
+                visibleAreaLength = contentlv3.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
             }
 
-            panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = ff;
+            panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visibleAreaLength;
             panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().ContentLength = tileNumlv3 * tileHeightlv3;
-            panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = ff;
+            panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = visibleAreaLength;
 
             panel_scorlllv3.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0);
 
@@ -874,20 +874,20 @@ public class PanelButtonL1FX : MonoBehaviour {
 
             contentlv4.transform.localPosition = Vector3.zero;
 
-            float ff = 0;
+            float visibleAreaLength = 0;
             if (UIadaptation.getXY().x <= UIadaptation.getXY().y)
             {
-                ff = contentlv4.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
-                ff /= UIadaptation.getXY().x;
+                visibleAreaLength = contentlv4.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -4.8f;
+                visibleAreaLength /= UIadaptation.getXY().x;
             }
             else
             {
-                ff = contentlv4.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
+                visibleAreaLength = contentlv4.transform.TransformPoint(new Vector3(0f, titleDownPosY, 0f)).y - -9.6f * UIadaptation.getXY().y / 2;
             }
 
-            panel_scorlllv4.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = ff;
+            panel_scorlllv4.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength = visibleAreaLength;
             panel_scorlllv4.GetComponent<tk2dUIScrollableArea>().ContentLength = tileNumlv4 * tileHeightlv4;
-            panel_scorlllv4.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = ff;
+            panel_scorlllv4.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength = visibleAreaLength;
 
             panel_scorlllv4.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0);
         }

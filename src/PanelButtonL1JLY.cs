@@ -308,13 +308,13 @@ public class PanelButtonL1JLY : MonoBehaviour {
 		if(upLvNum == 1) {
 			// The last character is dropped before splitting on ';'. The last three segments are
 			// not stages. The first of them holds the total as "name:count". For example, 4 stages
-			// plus 3 trailing segments gives 7 parts, so 4 tiles are built and ge[4] supplies the
+			// plus 3 trailing segments gives 7 parts, so 4 tiles are built and segments[4] supplies the
 			// total.
 			str = str.Substring(0, str.Length-1);
-			string[] ge = str.Split(new char[] { ';' });
-			tileNumlv1 = ge.Length-3;
+			string[] segments = str.Split(new char[] { ';' });
+			tileNumlv1 = segments.Length-3;
 			for(int i=1; i<=tileNumlv1; i++) {
-				string[] e = ge[i-1].Split(new char[] { ':' });
+				string[] segment = segments[i-1].Split(new char[] { ':' });
 				GameObject tile = MonoBehaviour.Instantiate(tileInstantiatelv1) as GameObject;
 				tileListlv1.Add(tile);
 				tile.transform.parent = contentlv1.transform;
@@ -330,14 +330,14 @@ public class PanelButtonL1JLY : MonoBehaviour {
 
 				//课程名
 				string eleName = "name";
-				string content = e[0];
+				string content = segment[0];
 				setElement(tile, eleName, content);
 
 				//课程名2
 				eleName = "nameState";
-				setElement(tile, eleName, e[0]);
+				setElement(tile, eleName, segment[0]);
 				//人数
-				string[] split = e[1].Split(new char[] { ',' });
+				string[] split = segment[1].Split(new char[] { ',' });
 				// codeDic.Add throws on a duplicate key. This relies on clearData having emptied
 				// the dictionary before each rebuild.
 				codeDic.Add(i.ToString(), split[0]);
@@ -346,11 +346,11 @@ public class PanelButtonL1JLY : MonoBehaviour {
 				//比列
 				eleName = "info2";
 				setElement(tile, eleName, "( " + split[2] + " / " + split[1] + " )");
-				e = null;
+				segment = null;
 				split = null;
 			}
-			string[] splitAll = ge[ge.Length-3].Split(new char[] { ':' });
-			allNum = splitAll[1].ToString();
+			string[] splitAll = segments[segments.Length-3].Split(new char[] { ':' });
+			allNum = splitAll[1];
 			title.text = "进度统计-在学" + allNum;
 			contentlv1.transform.localPosition = Vector3.zero;
 			float visibleAreaLengthPanel_scoroll = 0f;
@@ -454,10 +454,10 @@ public class PanelButtonL1JLY : MonoBehaviour {
 			// Each ';'-separated segment becomes a tile, unlike level 1 where the last three
 			// segments are held back. Each segment is "label:value".
 			str = str.Substring(0, str.Length-1);
-			string[] ge = str.Split(new char[] { ';' });
-			tileNumlv2_p2 = ge.Length;
+			string[] segments = str.Split(new char[] { ';' });
+			tileNumlv2_p2 = segments.Length;
 			for(int i=1; i<=tileNumlv2_p2; i++) {
-				string[] e = ge[i-1].Split(new char[] { ':' });
+				string[] segment = segments[i-1].Split(new char[] { ':' });
 				GameObject tile = MonoBehaviour.Instantiate(tileInstantiatelv2_p2) as GameObject;
 				tileListlv2_p2.Add(tile);
 				tile.transform.parent = contentlv2_p2.transform;
@@ -466,11 +466,11 @@ public class PanelButtonL1JLY : MonoBehaviour {
 				tile.transform.localScale = new Vector3(1, 1, 1);
 
 				string eleName = "info1";
-				setElement(tile, eleName, e[0]);
+				setElement(tile, eleName, segment[0]);
 				eleName = "info2";
-				setElement(tile, eleName, e[1]);
+				setElement(tile, eleName, segment[1]);
 
-				e = null;
+				segment = null;
 			}
 			contentlv2_p2.transform.localPosition = Vector3.zero;
 			float visibleAreaLengthPanel_scoroll = 0f;

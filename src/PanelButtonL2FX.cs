@@ -673,13 +673,13 @@ public class PanelButtonL2FX : MonoBehaviour
         tile.transform.FindChild(eleName).GetComponent<TextMesh>().text = content;
         if (eleName.Equals("xm"))
         {
-            Transform tempT = tile.transform.FindChild(eleName);
+            Transform xmTransform = tile.transform.FindChild(eleName);
             if (content.Length >= 5)
             {
                 // Names of five or more characters are shrunk by 4/length to fit the width of four
                 // characters. Example: a 6-character name is scaled to 2/3. Both axes take the x
                 // scale, so the aspect ratio is kept.
-                tempT.transform.localScale = new UnityEngine.Vector3(tempT.transform.localScale.x * 4 / content.Length, tempT.transform.localScale.x * 4 / content.Length, 1);
+                xmTransform.transform.localScale = new UnityEngine.Vector3(xmTransform.transform.localScale.x * 4 / content.Length, xmTransform.transform.localScale.x * 4 / content.Length, 1);
             }
         }
     }

@@ -274,21 +274,21 @@ public class PanelButtonL2JLY : MonoBehaviour {
 			// Reset the content to the origin before measuring, so TransformPoint gives the title
 			// line's unscrolled world position.
 			contentlv1.transform.localPosition=Vector3.zero;
-			float front=0.0f;
+			float visibleAreaLength=0.0f;
 			if(UIadaptation.getXY ().x<=UIadaptation.getXY ().y) {
 				// Visible length runs from the title line down to the screen bottom. In portrait
 				// the bottom is taken as -4.8 and the result is divided by the width factor. In
 				// landscape the bottom is scaled by the height factor.
-				front=this.contentlv1.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-4.8f);
-				front=front/UIadaptation.getXY().x;
+				visibleAreaLength=this.contentlv1.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-4.8f);
+				visibleAreaLength=visibleAreaLength/UIadaptation.getXY().x;
 			}else{
-				front=this.contentlv1.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*UIadaptation.getXY().y/2.0f);
+				visibleAreaLength=this.contentlv1.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*UIadaptation.getXY().y/2.0f);
 			}
-			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=front;
+			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=visibleAreaLength;
 			// Content length counts the real tiles only. For example, 4 sessions give 4 * 2.7 =
 			// 10.8.
 			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().ContentLength=tileNumlv1*tileHeightlv1;
-			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=front;
+			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=visibleAreaLength;
 			panel_scorlllv1.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0.0f);
 			progress.SetActive(false);
 
@@ -428,18 +428,18 @@ public class PanelButtonL2JLY : MonoBehaviour {
 					}
 					int currentNum=tileNumlv2-blankNum;
 					contentlv2.transform.localPosition=Vector3.zero;
-					float front=0.0f;
+					float visibleAreaLength=0.0f;
 					if(UIadaptation.getXY ().x<=UIadaptation.getXY ().y) {
-						front=this.contentlv2.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-4.8f);
-						front=front/UIadaptation.getXY().x;
+						visibleAreaLength=this.contentlv2.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-4.8f);
+						visibleAreaLength=visibleAreaLength/UIadaptation.getXY().x;
 					}else{
-						front=this.contentlv2.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*UIadaptation.getXY().y/2.0f);
+						visibleAreaLength=this.contentlv2.transform.TransformPoint(new Vector3(0.0f,titleDownPosY,0)).y-(-9.6f*UIadaptation.getXY().y/2.0f);
 					}
-					panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=front;
+					panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().VisibleAreaLength=visibleAreaLength;
 					// Rows plus four headers. For example, 5 rows including blanks give 5 * 0.74 +
 					// 4 * 0.5 = 5.7.
 					panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().ContentLength=currentNum*tileHeightlv2+4.0f*colorHeightlv2;
-					panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=front;
+					panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().scrollBar.scrollBarLength=visibleAreaLength;
 					panel_scorlllv2.GetComponent<tk2dUIScrollableArea>().SetScrollPercentWithoutEvent(0.0f);
 					progress.SetActive(false);
 		}
@@ -447,12 +447,12 @@ public class PanelButtonL2JLY : MonoBehaviour {
 	private void setElement(GameObject tile,string eleName,string content){
 			tile.transform.FindChild(eleName).GetComponent<TextMesh>().text=content;
 		if(eleName.Equals("xm")){
-			Transform xmT=tile.transform.FindChild(eleName);
+			Transform xmTransform=tile.transform.FindChild(eleName);
 			if(content.Length>=5){
 				// Names of 5 or more characters are shrunk to fit the width of four, so 5
 				// characters scale by 0.8. The y scale is also derived from the x scale, which
 				// keeps the text proportions.
-				xmT.transform.localScale=new Vector3(xmT.transform.localScale.x*4.0f/content.Length,xmT.transform.localScale.x*4.0f/content.Length,1.0f);
+				xmTransform.transform.localScale=new Vector3(xmTransform.transform.localScale.x*4.0f/content.Length,xmTransform.transform.localScale.x*4.0f/content.Length,1.0f);
 			}
 		}
 

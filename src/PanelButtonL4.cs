@@ -361,23 +361,23 @@ public class PanelButtonL4 : MonoBehaviour
 			jo = null;
 
 			contentlv1.transform.localPosition = Vector3.zero;
-			float visableL=0f;
+			float visibleAreaLength=0f;
 			if (UIadaptation.getXY ().x <= UIadaptation.getXY ().y) {
 				// In portrait the visible length runs from the header line down to -4.8, then
 				// divides by the screen factor. In landscape the bottom is half of 9.6 times the Y
 				// factor.
-				visableL = contentlv1.transform.TransformPoint (new Vector3 (0, titleDownPosY, 0)).y - (-4.8f);
-				visableL /= UIadaptation.getXY ().x;
+				visibleAreaLength = contentlv1.transform.TransformPoint (new Vector3 (0, titleDownPosY, 0)).y - (-4.8f);
+				visibleAreaLength /= UIadaptation.getXY ().x;
 		
 		
 			} else {
-				visableL = contentlv1.transform.TransformPoint (new Vector3 (0, titleDownPosY, 0)).y - (-9.6f * UIadaptation.getXY ().y / 2);
+				visibleAreaLength = contentlv1.transform.TransformPoint (new Vector3 (0, titleDownPosY, 0)).y - (-9.6f * UIadaptation.getXY ().y / 2);
 			}
 
-			panel_scorlllv1.GetComponent<tk2dUIScrollableArea> ().VisibleAreaLength = visableL;
+			panel_scorlllv1.GetComponent<tk2dUIScrollableArea> ().VisibleAreaLength = visibleAreaLength;
 
 			panel_scorlllv1.GetComponent<tk2dUIScrollableArea> ().ContentLength = tileNumlv1 * tileHeightlv1;
-			panel_scorlllv1.GetComponent<tk2dUIScrollableArea> ().scrollBar.scrollBarLength = visableL;
+			panel_scorlllv1.GetComponent<tk2dUIScrollableArea> ().scrollBar.scrollBarLength = visibleAreaLength;
 			panel_scorlllv1.GetComponent<tk2dUIScrollableArea> ().SetScrollPercentWithoutEvent (0);
 			progress.SetActive (false);
 		} else if (upLvNum == 2) {
@@ -406,20 +406,20 @@ public class PanelButtonL4 : MonoBehaviour
 			jo = null;
 				
 			contentlv2.transform.localPosition = Vector3.zero;
-			float visableL=0f;
+			float visibleAreaLength=0f;
 			if (UIadaptation.getXY ().x <= UIadaptation.getXY ().y) {
-				visableL = contentlv2.transform.TransformPoint (new Vector3 (0, titleDownPosYLv2, 0)).y - (-4.8f);
-				visableL /= UIadaptation.getXY ().x;
+				visibleAreaLength = contentlv2.transform.TransformPoint (new Vector3 (0, titleDownPosYLv2, 0)).y - (-4.8f);
+				visibleAreaLength /= UIadaptation.getXY ().x;
 					
 					
 			} else {
-				visableL = contentlv2.transform.TransformPoint (new Vector3 (0, titleDownPosYLv2, 0)).y - (-9.6f * UIadaptation.getXY ().y / 2);
+				visibleAreaLength = contentlv2.transform.TransformPoint (new Vector3 (0, titleDownPosYLv2, 0)).y - (-9.6f * UIadaptation.getXY ().y / 2);
 			}
 				
-			panel_scorlllv2.GetComponent<tk2dUIScrollableArea> ().VisibleAreaLength = visableL;
+			panel_scorlllv2.GetComponent<tk2dUIScrollableArea> ().VisibleAreaLength = visibleAreaLength;
 				
 			panel_scorlllv2.GetComponent<tk2dUIScrollableArea> ().ContentLength = tileNumlv2 * tileHeightlv2;
-			panel_scorlllv2.GetComponent<tk2dUIScrollableArea> ().scrollBar.scrollBarLength = visableL;
+			panel_scorlllv2.GetComponent<tk2dUIScrollableArea> ().scrollBar.scrollBarLength = visibleAreaLength;
 			panel_scorlllv2.GetComponent<tk2dUIScrollableArea> ().SetScrollPercentWithoutEvent (0);
 			progress.SetActive (false);
 		}
@@ -428,18 +428,18 @@ public class PanelButtonL4 : MonoBehaviour
 	{
 		tile.transform.FindChild (eleName).GetComponent<TextMesh> ().text = content;
 		if (eleName.Equals ("XM")) {
-			Transform tra = tile.transform.FindChild (eleName);
+			Transform xmTransform = tile.transform.FindChild (eleName);
 
 			// Names of five or more characters shrink to fit the width of four. A 5-character name
 			// gets 4/5 = 0.8 of its X scale, and the same value is used for Y.
 			if (content.Length >= 5) {
-				tra.transform.localScale = new Vector3 (tra.transform.localScale.x * 4 / content.Length, tra.transform.localScale.x * 4 / content.Length, 1);
+				xmTransform.transform.localScale = new Vector3 (xmTransform.transform.localScale.x * 4 / content.Length, xmTransform.transform.localScale.x * 4 / content.Length, 1);
 			}
 		} else if (eleName.Equals ("YKCS")) {
-			Transform tra = tile.transform.FindChild (eleName);
+			Transform textTransform = tile.transform.FindChild (eleName);
 			// This is the rendered count width in world units, divided by the screen factor. A
 			// width of 1.2 gives a badge 60 + 120 = 180 wide and 46 high.
-			float textsize = tra.GetComponent<TextMesh> ().renderer.bounds.size.x/ UIadaptation.getXY().x;
+			float textsize = textTransform.GetComponent<TextMesh> ().renderer.bounds.size.x/ UIadaptation.getXY().x;
 			tile.transform.FindChild ("YKCSbg").GetComponent<tk2dSlicedSprite> ().dimensions = new Vector2 (60 + (textsize) * 100, 46);
 		}
 	}

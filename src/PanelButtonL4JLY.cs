@@ -387,35 +387,35 @@ public class PanelButtonL4JLY : MonoBehaviour {
 		if (upLvNum == 1) {
 			tileNumlv1 = list_json.Count;
 			for (int i = 1; i <= tileNumlv1; i++) {
-				GameObject ott = (GameObject) Instantiate(tileInstantiatelv1);
-				tileListlv1.Add(ott);
-				ott.transform.parent = contentlv1.transform;
+				GameObject tile = (GameObject) Instantiate(tileInstantiatelv1);
+				tileListlv1.Add(tile);
+				tile.transform.parent = contentlv1.transform;
 				// Tiles are stacked downward from titleDownPosY, each centred half a tile below
 				// its top edge. With tileHeightlv1 = 2.55, tile 1 sits at 3.778 - 1.275 = 2.503
 				// and tile 2 at -0.047.
-				ott.transform.localPosition = new Vector3(0, titleDownPosY - tileHeightlv1 / 2 - (i - 1) * tileHeightlv1, 0);
-				ott.transform.localScale = new Vector3(1, 1, 1);
-				ott.GetComponent<tk2dUIItem>().OnClickUIItem += onButtonInfo;
-				ott.GetComponent<tk2dUIItem>().OnDownUIItem += onButtonInfoDown;
-				ott.transform.FindChild("buttonCall").GetComponent<tk2dUIItem>().OnClickUIItem += onButtonCall;
+				tile.transform.localPosition = new Vector3(0, titleDownPosY - tileHeightlv1 / 2 - (i - 1) * tileHeightlv1, 0);
+				tile.transform.localScale = new Vector3(1, 1, 1);
+				tile.GetComponent<tk2dUIItem>().OnClickUIItem += onButtonInfo;
+				tile.GetComponent<tk2dUIItem>().OnDownUIItem += onButtonInfoDown;
+				tile.transform.FindChild("buttonCall").GetComponent<tk2dUIItem>().OnClickUIItem += onButtonCall;
 				var data = list_json[i - 1].asDict();
 				string temp = string.Empty;
 				temp = "SFZMHM";
-				setElement(ott, temp, data[temp].ToString());
+				setElement(tile, temp, data[temp].ToString());
 				temp = "XM";
-				setElement(ott, temp, data[temp].ToString());
+				setElement(tile, temp, data[temp].ToString());
 				temp = "LasUploadTime";
-				setElement(ott, temp, data[temp].ToString());
+				setElement(tile, temp, data[temp].ToString());
 				temp = "YKCS";
-				setElement(ott, temp, data[temp].ToString() + "次");
+				setElement(tile, temp, data[temp].ToString() + "次");
 				temp = "GWNAME";
-				setElement(ott, temp, data[temp].ToString());
+				setElement(tile, temp, data[temp].ToString());
 				temp = "DABH";
-				setElement(ott, temp, data[temp].ToString());
+				setElement(tile, temp, data[temp].ToString());
 				temp = "mobile";
-				setElement(ott, temp, data[temp].ToString());
+				setElement(tile, temp, data[temp].ToString());
 				//info的名称就是ID【这里】
-				ott.name = data["SFZMHM"].ToString();
+				tile.name = data["SFZMHM"].ToString();
 				data = null;
 			}
 			list_json.Clear();
@@ -441,19 +441,19 @@ public class PanelButtonL4JLY : MonoBehaviour {
 		} else if (upLvNum == 2) {
 			tileNumlv2 = list_json.Count;
 			for (int i = 1; i <= tileNumlv2; i++) {
-				GameObject ott = (GameObject) Instantiate(tileInstantiatelv2);
-				tileListlv2.Add(ott);
-				ott.transform.parent = contentlv2.transform;
+				GameObject tile = (GameObject) Instantiate(tileInstantiatelv2);
+				tileListlv2.Add(tile);
+				tile.transform.parent = contentlv2.transform;
 				// Unlike layer 1, layer 2 rows are placed with no half-height offset, so row 1
 				// sits exactly at titleDownPosYLv2 and row 3 at 3.038 - 2 * 0.74 = 1.558.
-				ott.transform.localPosition = new Vector3(0, titleDownPosYLv2 - (i - 1) * tileHeightlv2, 0);
-				ott.transform.localScale = new Vector3(1, 1, 1);
+				tile.transform.localPosition = new Vector3(0, titleDownPosYLv2 - (i - 1) * tileHeightlv2, 0);
+				tile.transform.localScale = new Vector3(1, 1, 1);
 				var data = list_json[i - 1].asDict();
 				string temp = string.Empty;
 				temp = "LasUploadTime";
-				setElement(ott, temp, data[temp].ToString());
+				setElement(tile, temp, data[temp].ToString());
 				temp = "point";
-				setElement(ott, temp, data[temp].ToString() + "分");
+				setElement(tile, temp, data[temp].ToString() + "分");
 				data = null;
 			}
 			list_json.Clear();

@@ -147,10 +147,10 @@ public class PanelButtonR3 : MonoBehaviour {
 			int count = 1;
 			while(true){
 				int a = 0;
-				Transform aa = array[i-1].transform.FindChild(count.ToString());
-				if(aa!=null){
+				Transform option = array[i-1].transform.FindChild(count.ToString());
+				if(option!=null){
 					a++;
-					aa.gameObject.GetComponent<tk2dUIItem>().OnClickUIItem += onButtonFilterSelect;
+					option.gameObject.GetComponent<tk2dUIItem>().OnClickUIItem += onButtonFilterSelect;
 				}else{
 					tileList.Add(a);
 					break;	
@@ -540,8 +540,8 @@ public class PanelButtonR3 : MonoBehaviour {
 	private void analysisJson(string str){
 		// The bare array is wrapped in an object because the parser is read through an object node
 		// with a "data" key.
-		string reson = "{\"data\":" + str + "}";
-		MyJson.JsonNode_Object jsonObject = (MyJson.Parse(reson) as MyJson.JsonNode_Object);
+		string jsonStr = "{\"data\":" + str + "}";
+		MyJson.JsonNode_Object jsonObject = (MyJson.Parse(jsonStr) as MyJson.JsonNode_Object);
 		IList<MyJson.IJsonNode> arrayList =jsonObject["data"].AsList();
 		
 		if(upLvNum == 1){
@@ -624,8 +624,8 @@ public class PanelButtonR3 : MonoBehaviour {
 	}
 	
 	private void analysisJsonList(string str){
-		string reson = "{\"data\":" + str + "}";
-		MyJson.JsonNode_Object jsonObject = (MyJson.Parse(reson) as MyJson.JsonNode_Object);
+		string jsonStr = "{\"data\":" + str + "}";
+		MyJson.JsonNode_Object jsonObject = (MyJson.Parse(jsonStr) as MyJson.JsonNode_Object);
 		IList<MyJson.IJsonNode> arrayList =jsonObject["data"].AsList();
 		for(int i = 1;i<=arrayList.Count;++i){
 			IDictionary<string, MyJson.IJsonNode> elementObj = arrayList[i-1].asDict();
@@ -704,17 +704,17 @@ public class PanelButtonR3 : MonoBehaviour {
 
 		if(eleName.Equals("ZQC")){
 
-			Transform bbb = tile.transform.FindChild(eleName);
+			Transform textTransform = tile.transform.FindChild(eleName);
 			// The badge width grows with the rendered text. For example, text 1.2 local units wide
 			// gives 60 + 120 = 180 by 46.
-			float mmm = bbb.GetComponent<TextMesh>().renderer.bounds.size.x/UIadaptation.getXY().x;
-			tile.transform.FindChild("ZQCbg").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(60 + mmm*100,46f);
+			float textsize = textTransform.GetComponent<TextMesh>().renderer.bounds.size.x/UIadaptation.getXY().x;
+			tile.transform.FindChild("ZQCbg").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(60 + textsize*100,46f);
 
 		}else if(eleName.Equals("ExamPlace")){
 
-			Transform bbb = tile.transform.FindChild(eleName);
-			float mmm = bbb.GetComponent<TextMesh>().renderer.bounds.size.x/UIadaptation.getXY().x;
-			tile.transform.FindChild("ExamPlacebg").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(60 + mmm*100,46f);
+			Transform textTransform = tile.transform.FindChild(eleName);
+			float textsize = textTransform.GetComponent<TextMesh>().renderer.bounds.size.x/UIadaptation.getXY().x;
+			tile.transform.FindChild("ExamPlacebg").GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(60 + textsize*100,46f);
 		}
 	}
 	

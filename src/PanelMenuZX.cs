@@ -95,20 +95,20 @@ public class PanelMenuZX : MonoBehaviour {
 		//UI高度调节
 		if (UIadaptation.getXY ().x <= UIadaptation.getXY ().y) {
 			//UI左右调节高度
-			Transform ta = buttons[0].transform.FindChild("text").transform;
-			ta.position = new Vector3(ta.transform.position.x*UIadaptation.getOnly(),ta.transform.position.y,0);
+			Transform textTransform = buttons[0].transform.FindChild("text").transform;
+			textTransform.position = new Vector3(textTransform.transform.position.x*UIadaptation.getOnly(),textTransform.transform.position.y,0);
 
-			ta = buttons[7].transform.FindChild("text").transform;
-			ta.position = new Vector3(ta.transform.position.x*UIadaptation.getOnly(),ta.transform.position.y,0);
+			textTransform = buttons[7].transform.FindChild("text").transform;
+			textTransform.position = new Vector3(textTransform.transform.position.x*UIadaptation.getOnly(),textTransform.transform.position.y,0);
 
-			ta = buttons[1].transform.FindChild("text").transform;
-			ta.position = new Vector3(ta.transform.position.x*UIadaptation.getOnly(),ta.transform.position.y,0);
+			textTransform = buttons[1].transform.FindChild("text").transform;
+			textTransform.position = new Vector3(textTransform.transform.position.x*UIadaptation.getOnly(),textTransform.transform.position.y,0);
 
-			ta = buttons[3].transform.FindChild("text").transform;
-			ta.position = new Vector3(ta.transform.position.x*UIadaptation.getOnly(),ta.transform.position.y,0);
+			textTransform = buttons[3].transform.FindChild("text").transform;
+			textTransform.position = new Vector3(textTransform.transform.position.x*UIadaptation.getOnly(),textTransform.transform.position.y,0);
 
-			ta = buttons[7].transform.FindChild("num").transform;
-			ta.position = new Vector3(ta.transform.position.x*UIadaptation.getOnly(),ta.transform.position.y,0);
+			textTransform = buttons[7].transform.FindChild("num").transform;
+			textTransform.position = new Vector3(textTransform.transform.position.x*UIadaptation.getOnly(),textTransform.transform.position.y,0);
 			
 			head.GetComponent<tk2dSlicedSprite>().dimensions = new Vector2(640*UIadaptation.getOnly(),209);
 
@@ -132,12 +132,12 @@ public class PanelMenuZX : MonoBehaviour {
 			// Buttons 0, 1, 3 and 7 form the left column; the rest go right, and buttons must hold
 			// at least eight entries.
 			if(i==0 || i==3 || i==1 || i==7){
-				Transform ta = buttons[i].transform.FindChild("image").transform;
-				ta.position = new Vector3(difLeft,ta.position.y,ta.position.z);
+				Transform image = buttons[i].transform.FindChild("image").transform;
+				image.position = new Vector3(difLeft,image.position.y,image.position.z);
 
 			}else{
-				Transform ta = buttons[i].transform.FindChild("image").transform;
-				ta.position = new Vector3(difRight,ta.position.y,ta.position.z);
+				Transform image = buttons[i].transform.FindChild("image").transform;
+				image.position = new Vector3(difRight,image.position.y,image.position.z);
 			}
 		}
 
