@@ -64,7 +64,7 @@ public class UIadaptation {
 		float h = 960;
 		
 		float _w = h * wSave;
-		float _h = w * (hSave - statusBarHeight);//有底标,去掉statuBarHeight
+		float _h = w * (hSave - statusBarHeight);//有底标,去掉statusBarHeight
 		
 		float x = 1;
 		float y = 1;
@@ -83,7 +83,7 @@ public class UIadaptation {
 		float h = 960;
 		
 		float _w = h * wSave;
-		float _h = w * (hSave - statusBarHeight);//有底标,去掉statuBarHeight
+		float _h = w * (hSave - statusBarHeight);//有底标,去掉statusBarHeight
 		
 		float x;
 		float y;
